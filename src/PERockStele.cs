@@ -1,0 +1,17 @@
+using UnityEngine;
+using UnityEngine.Events;
+
+/// <summary>
+/// Static element that ignores all actions.
+/// </summary>
+public class PERockStele : PEGameElement
+{
+
+    public override void Initialize()
+    {
+    }
+
+    public override void RunAction(PERenderAction action)
+    {
+    }
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+using UnityEngine.Events;
+
+/// <summary>
+/// Static element that ignores all actions.
+/// </summary>
+public class PESmokeBolderTile : PEGameElement
+{
+
+    public override void Initialize()
+    {
+
+    }
+
+    public override void RunAction(PERenderAction action)
+    {
+    }
+}
