@@ -1,6 +1,4 @@
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
-
 /// <summary>
 /// Relays a cinematic animation event to the shared audio manager.
 /// </summary>

@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using Assets.UltimateIsometricToolkit.Scripts.Core;
-using Rewired;
 using UnityEngine;
-using UnityStandardAssets.ImageEffects;
-
 public partial class PELevelController : MonoBehaviour
 {
     /// <summary>

@@ -3,8 +3,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Assets.UltimateIsometricToolkit.Scripts.Core;
-using TMPro;
-
 public partial class PELevelController : MonoBehaviour {
 
     /// <summary>

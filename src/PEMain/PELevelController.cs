@@ -1,18 +1,9 @@
-using PEMechanics;
 using Assets.UltimateIsometricToolkit.Scripts.Utils;
 using Assets.UltimateIsometricToolkit.Scripts.Core;
-using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.Analytics;
 using UnityEngine.UI;
-using PEHelpers;
-using PEClasses;
-using PEServices;
-using PESolids;
-using PEDB;
-using TeachingAids;
-namespace PEMain{
 	public partial class PELevelController : MonoBehaviour{
 		#region maps
 
@@ -35,4 +26,3 @@ namespace PEMain{
         }
         #endregion
 	}
-}

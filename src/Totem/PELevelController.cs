@@ -1,9 +1,8 @@
-namespace Totem {
-	using System.Collections.Generic;
-	using Assets.UltimateIsometricToolkit.Scripts.Core;
-	using System;
-	using UnityEngine;
-	using UnityEngine.Analytics;
+using System.Collections.Generic;
+using Assets.UltimateIsometricToolkit.Scripts.Core;
+using System;
+using UnityEngine;
+using UnityEngine.Analytics;
 	
 	public partial class PELevelController : MonoBehaviour {
 		// return true if the character is still alive
@@ -339,7 +338,7 @@ namespace Totem {
 						int secretLevelNumber = ((PEGoToSecretPointTile)(belowElement.GetElementActions ())).secretLevelNumber;
 						gameController.SetCurrentPlatform (secretLevelNumber);
 						gameController.SetSecretModeOn (secretLevelNumber);
-						gameController.SetChapterSecretState (gameController.GetCurrentChapterNumber (), secretLevelNumber, 1);
+						gameController.SetChapterSecretState (gameController.GetCurrentChapterNumber () + 1, secretLevelNumber, 1);
 						// Go to the new platform
 						peCharacter.AddRenderAction (PEGameElement.GetGoSecretPlatformEvent (characterMoveOrder + 6));
 					} else {
@@ -585,4 +584,3 @@ namespace Totem {
 			return continueMove;
 		}
 	}
-}
