@@ -40,6 +40,8 @@ namespace UnityEngine
 	{
 		/// <summary>Host data: which clip each trigger plays.</summary>
 		public readonly Dictionary<string, AnimationClip> triggerClips = new Dictionary<string, AnimationClip> ();
+		/// <summary>Host data: the clip of the entry state, played when the animator is enabled.</summary>
+		public AnimationClip defaultClip;
 		readonly List<AnimationClip> clips = new List<AnimationClip> ();
 
 		public AnimationClip[] animationClips { get { return clips.ToArray (); } }
@@ -71,6 +73,11 @@ namespace UnityEngine
 		public AnimationClip currentClip { get { return playing; } }
 
 		public float speed { get; set; } = 1f;
+
+		void OnEnable ()
+		{
+			if (runtimeAnimatorController != null && runtimeAnimatorController.defaultClip != null) Play (runtimeAnimatorController.defaultClip);
+		}
 
 		public void SetTrigger (string name)
 		{

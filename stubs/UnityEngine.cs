@@ -536,6 +536,7 @@ namespace UnityEngine
 		/// <summary>Forgets every object, scene, prefab and time: a new world, as a fresh start of the player.</summary>
 		public static void Reset ()
 		{
+			foreach (GameObject go in objects.ToArray ()) DestroyNow (go);
 			objects.Clear ();
 			coroutines.Clear ();
 			pendingDestroy.Clear ();
