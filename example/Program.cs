@@ -30,6 +30,7 @@ public static class Program
 		Host host = new Host (layouts);
 		if (build != null) PEGameController.GetInstance ().buildType = (PEGameController.BuildType)Enum.Parse (typeof (PEGameController.BuildType), build, true);
 		host.Start ();
+		foreach (string line in host.Log) Console.WriteLine (line);
 		foreach (string line in host.Execute ("state")) Console.WriteLine (line);
 		string input;
 		while ((input = Console.ReadLine ()) != null && input.Trim () != "quit") {

@@ -401,7 +401,7 @@ public abstract class PEGameElement : MonoBehaviour {
 	/// The waited action is matched by id, and the first waiting-room entry with that id wins. Two
 	/// moves with the same vector therefore cannot be told apart.
 	/// </summary>
-	public static PERenderAction GetStandarddWaitForAction (PERenderAction waintingOn, int order)
+	public static PERenderAction GetStandarddWaitForAction (PERenderAction waintingOn, int order = 0)
 	{
 		PEGameElement.waitingRoom.Add (waintingOn);
 		return new PERenderAction (PERenderAction.actionType.WaitFor, 
@@ -538,7 +538,7 @@ public abstract class PEGameElement : MonoBehaviour {
 
 
 
-	public static PERenderAction GetWaitForAnimationEnd (AnimationClip animationClip, Animator animator, int order)
+	public static PERenderAction GetWaitForAnimationEnd (AnimationClip animationClip, Animator animator, int order = 0)
 	{
 
 		// Registers the clip before the wait action exists, so the pending name is already in the

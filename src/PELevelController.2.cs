@@ -492,7 +492,7 @@ public partial class PELevelController : MonoBehaviour
                                 // The hero is pushed one step along the boulder's path only if
                                 // that step is allowed. The simulated location is updated to
                                 // match.
-                                if (CanMove(foundB, spawnElement.GetCurrentMove()))
+                                if (CanMove(foundB, spawnElement.GetCurrentMove(), false, false))
                                 {
                                     ((PEMainCharacter)foundB.GetElementActions()).AddRenderAction(PEMainCharacter.GetAnimationWalkStart(characterMoveOrder));
                                     ((PEMainCharacter)foundB.GetElementActions()).AddRenderAction(PEGameElement.GetStandardMoveAction(spawnElement.GetCurrentMove(), gameController.GetUnifiedSpeed(), characterMoveOrder + 1));
@@ -572,7 +572,7 @@ public partial class PELevelController : MonoBehaviour
     private bool CascadeCheckRiverBox(PEElementInfo box, Vector3 flowDirection)
     {
         bool hadCorpesInLine = false;
-        List<PEElementInfo> infosList = GetInfosForCoordinate(NormalizeCoordinate(box) + flowDirection);
+        List<PEElementInfo> infosList = GetInfosForCoordinate(NormalizeCoordinate(box) + flowDirection, false);
         // The tile ahead is only looked at when the coordinate lookup returns more than one
         // element there.
         if (infosList.Count > 1)

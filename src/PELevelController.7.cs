@@ -431,7 +431,7 @@ public partial class PELevelController : MonoBehaviour {
         }
     }
 
-    bool CanMove(PEElementInfo info, Vector3 direction, bool simulated, bool chaine)
+    bool CanMove(PEElementInfo info, Vector3 direction, bool simulated, bool chaine = true)
     {
         if (direction == PEDirections.None)
             return true;

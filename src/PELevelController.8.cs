@@ -40,7 +40,7 @@ public partial class PELevelController : MonoBehaviour
 	}
 
 	//Obtenir un objet au dessus d'un sol
-	private List<PEElementInfo> GetAboveElements(PEElementInfo info, bool simulatedInfo, bool simulatedAbove)
+	private List<PEElementInfo> GetAboveElements(PEElementInfo info, bool simulatedInfo, bool simulatedAbove = true)
 	{
 		// Same layer formula as GetBelowElements, one floor up. Simulated placement of the element
 		// and of the candidates can be chosen separately.
@@ -56,7 +56,7 @@ public partial class PELevelController : MonoBehaviour
 	/// <summary>
 	/// Returns a single match. An empty exclusionTag means no tag filtering at all.
 	/// </summary>
-	private PEElementInfo GetAboveElement(PEElementInfo info, bool simulatedInfo, bool simulatedAbove, string exclusionTag = "", bool inverseExclusion = false)
+	private PEElementInfo GetAboveElement(PEElementInfo info, bool simulatedInfo, bool simulatedAbove = false, string exclusionTag = "", bool inverseExclusion = false)
 	{
 		Vector3 coord;
 		if (simulatedInfo)
@@ -68,7 +68,7 @@ public partial class PELevelController : MonoBehaviour
 	}
 
     //Fonction semblable à GetAboveElement mais prends en compte les casts
-    private PEElementInfo GetInfoForCoordinate(Vector3 coordinate, bool simulated, string exclusionTag = "", bool inverseExclusion = false)
+    private PEElementInfo GetInfoForCoordinate(Vector3 coordinate, bool simulated = false, string exclusionTag = "", bool inverseExclusion = false)
     {
         // The first match in currentPlatformMap wins, so map order decides which element comes
         // back when several share a cell.
@@ -185,7 +185,7 @@ public partial class PELevelController : MonoBehaviour
 	#region METHODS
 
 	//Normalise les valeurs en tenant compte du plan dans lequel chaque objet est présent
-	private Vector3 NormalizeCoordinate(PEElementInfo info, bool simulated)
+	private Vector3 NormalizeCoordinate(PEElementInfo info, bool simulated = false)
 	{
 		// This is the shared world-space formula for a floor on the current platform. Lookups
 		// compare against this value, so any change must be made in every copy of it.

@@ -854,7 +854,7 @@ public partial class PELevelController : MonoBehaviour
     private bool CascadeArrowLine(PEElementInfo info, Vector3 direction)
     {
 
-        List<PEElementInfo> infos = this.GetInfosForCoordinate(info.GetComponent<IsoTransform>().Position);
+        List<PEElementInfo> infos = this.GetInfosForCoordinate(info.GetComponent<IsoTransform>().Position, true);
 
         foreach (PEElementInfo currentInfo in infos)
         {

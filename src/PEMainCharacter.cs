@@ -8,6 +8,9 @@ using UnityEngine;
 */
 public class PEMainCharacter : PEGameElement
 {
+	// A corpse burns from the order of its kill activation on
+	public static int STATE_CORPS_FIRE_OFFSET = 5;
+
 	public Color firstCorpsColor;
 	public Color secondCorpsColor;
 	public Color thirdCorpsColor;

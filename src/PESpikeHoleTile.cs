@@ -79,7 +79,7 @@ public class PESpikeHoleTile : PEGameElement
         return action;
     }
 
-    public static PERenderAction GetTrapTriggerActivation(bool active, int order)
+    public static PERenderAction GetTrapTriggerActivation(bool active, int order = 0)
     {
         string[] parameters = new string[1];
         parameters[0] = "active=" + active;

@@ -178,6 +178,19 @@ public class PEValuesMapping
 	// Max number of chapters :
 	public static int MAX_CHAPTER = 5;
 
+	// A move that ends in a fall is cut in MOVE_UNITY_DIVISION parts, MOVE_UNITY_MULTIPLICATOR of them animated
+	public static int MOVE_UNITY_DIVISION = 4;
+	public static int MOVE_UNITY_MULTIPLICATOR = 2;
+
+	// Render orders (the character walks at order 1)
+	public static int PC_MOVE_ANIMATION_RENDER_ORDER = 0;
+	public static int ATTACH_CHARACTER_IMPACT_RENDER_ORDER = 3;
+	public static int PC_DAMAGE_ANIMATION_RENDER_ORDER = 4;
+	public static int CIRC_START_FIRE_ORDER = 0;
+	public static int CIRC_END_FIRE_ORDER = 1;
+	public static int CIRC_PROCESSING_ORDER = 2;
+	public static int CIRC_STOP_ORDER = 3;
+
 	// ********************
 	// * OTHERS MAPPING   *
 	// ********************

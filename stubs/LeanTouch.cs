@@ -48,12 +48,9 @@ namespace Lean.Touch
 			if (Instance == null) return;
 			LeanFinger finger = new LeanFinger { StartScreenPosition = start, ScreenPosition = end, TapCount = 1 };
 			fingers.Add (finger);
-			try {
-				if (finger.SwipeScreenDelta.magnitude < 1f) OnFingerTap?.Invoke (finger);
-				else OnFingerSwipe?.Invoke (finger);
-			} finally {
-				fingers.Remove (finger);
-			}
+			if (finger.SwipeScreenDelta.magnitude < 1f) PlayerLoop.Guard (() => OnFingerTap?.Invoke (finger));
+			else PlayerLoop.Guard (() => OnFingerSwipe?.Invoke (finger));
+			fingers.Remove (finger);
 		}
 	}
 }

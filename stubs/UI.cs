@@ -19,7 +19,7 @@ namespace UnityEngine.Events
 
 		public void RemoveAllListeners () { listeners.Clear (); }
 
-		public void Invoke () { foreach (UnityAction l in listeners.ToArray ()) l (); }
+		public void Invoke () { foreach (UnityAction l in listeners.ToArray ()) PlayerLoop.Guard (() => l ()); }
 	}
 
 	public class UnityEvent<T0>
@@ -32,7 +32,7 @@ namespace UnityEngine.Events
 
 		public void RemoveAllListeners () { listeners.Clear (); }
 
-		public void Invoke (T0 arg0) { foreach (UnityAction<T0> l in listeners.ToArray ()) l (arg0); }
+		public void Invoke (T0 arg0) { foreach (UnityAction<T0> l in listeners.ToArray ()) PlayerLoop.Guard (() => l (arg0)); }
 	}
 }
 

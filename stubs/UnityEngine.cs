@@ -151,6 +151,7 @@ namespace UnityEngine
 
 		public T GetComponentInChildren<T> (bool includeInactive = false) { return GetComponentsInChildren<T> (includeInactive).FirstOrDefault (); }
 
+		/// <summary>Children switched off themselves are skipped unless asked for; the object asked is always searched.</summary>
 		public T[] GetComponentsInChildren<T> (bool includeInactive = false)
 		{
 			List<T> found = new List<T> ();
@@ -158,9 +159,9 @@ namespace UnityEngine
 			return found.ToArray ();
 		}
 
-		static void Collect<T> (GameObject go, bool includeInactive, List<T> found)
+		void Collect<T> (GameObject go, bool includeInactive, List<T> found)
 		{
-			if (!includeInactive && !go.activeInHierarchy) return;
+			if (!includeInactive && go != this && !go.activeSelf) return;
 			found.AddRange (go.GetComponents<T> ());
 			foreach (Transform child in go.transform) Collect (child.gameObject, includeInactive, found);
 		}
@@ -420,7 +421,7 @@ namespace UnityEngine
 		internal void Complete ()
 		{
 			isDone = true;
-			completed?.Invoke (this);
+			PlayerLoop.Guard (() => completed?.Invoke (this));
 		}
 	}
 
@@ -664,7 +665,7 @@ namespace UnityEngine
 		internal static void WakeAll (IEnumerable<GameObject> roots)
 		{
 			List<Component> toWake = new List<Component> ();
-			foreach (GameObject root in roots) toWake.AddRange (root.GetComponentsInChildren<Component> ());
+			foreach (GameObject root in roots) toWake.AddRange (root.GetComponentsInChildren<Component> (true).Where (c => c.gameObject.activeInHierarchy));
 			foreach (Component c in toWake) Wake (c);
 		}
 
@@ -825,7 +826,9 @@ namespace UnityEngine
 				if (type.IsInstanceOfType (go)) found.Add (go);
 				else found.AddRange (go.components.Where (c => Object.Alive (c) && type.IsInstanceOfType (c) && (includeInactive || !(c is Behaviour b) || b.enabled)));
 			}
-			return found.ToArray ();
+			Array typed = Array.CreateInstance (type, found.Count);
+			for (int i = 0; i < found.Count; i++) typed.SetValue (found [i], i);
+			return (Object[])typed;
 		}
 
 		internal static GameObject FindGameObject (string path)
@@ -842,6 +845,16 @@ namespace UnityEngine
 		static string PathOf (GameObject go)
 		{
 			return go.transform.parent == null ? go.name : PathOf (go.transform.parent.gameObject) + "/" + go.name;
+		}
+
+		/// <summary>Runs a callback as the player does: an exception is logged and the frame goes on.</summary>
+		public static void Guard (Action callback)
+		{
+			try {
+				callback ();
+			} catch (Exception e) {
+				Debug.LogException (e);
+			}
 		}
 
 		internal static void QueueSceneWork (Action work) { pendingSceneWork.Add (work); }
