@@ -85,7 +85,6 @@ public static class Layout
 	public static void Build (string platformText)
 	{
 		Apply (platformText, new Dictionary<(int, int, int), GameObject> ());
-		Scenery ();
 	}
 
 	/// <summary>Registers the prefabs that Resources.Load asks for.</summary>
@@ -148,6 +147,7 @@ public static class Layout
 		}
 		if (tiles == null) return;
 
+		GameObject scenery = Scenery ();
 		PEBadRootManager roots = null;
 		foreach (KeyValuePair<(int x, int floor, int z), GameObject> tile in tiles.ToArray ()) {
 			PERiverTile river = tile.Value.GetComponent<PERiverTile> ();
@@ -163,7 +163,7 @@ public static class Layout
 
 			PEBadRoot root = tile.Value.GetComponent<PEBadRoot> ();
 			if (root != null) {
-				if (roots == null) roots = BadRootManager ();
+				if (roots == null) roots = scenery.AddComponent<PEBadRootManager> ();
 				root.rootsManager = roots;
 			}
 		}
@@ -347,29 +347,19 @@ public static class Layout
 	public const int SCENERY_SPRITES = 128;
 
 	/// <summary>
-	/// A platform's decoration: a root (cosmetic, out of the map) holding SCENERY_SPRITES sprites.
+	/// A platform's decoration: a root (cosmetic, out of the map) holding SCENERY_SPRITES sprites;
+	/// it also holds the platform's PEBadRootManager when the platform has bad roots.
 	/// The level controller changes platform on the frame where its 2 s camera glide has ended
 	/// and FadePlatform has just hidden a sprite of the platform left behind; once faded, that
 	/// hides one sprite a frame and returns 1 when none is left, which would stall the change
 	/// forever. Real platforms have hundreds of sprites; the decoration stands in for them.
 	/// </summary>
-	static void Scenery ()
+	static GameObject Scenery ()
 	{
 		GameObject go = new GameObject ("Scenery");
 		go.AddComponent<IsoTransform> ();
 		go.AddComponent<PEElementInfo> ().cosmeticOnly = true;
 		for (int i = 0; i < SCENERY_SPRITES; i++) Tiles.Child (go, "Decor").AddComponent<SpriteRenderer> ().sprite = new Sprite ("decor");
-	}
-
-	/// <summary>
-	/// The bad roots' manager of a platform: a root of the scene, a picture only (cosmetic, out of
-	/// the map).
-	/// </summary>
-	static PEBadRootManager BadRootManager ()
-	{
-		GameObject go = new GameObject ("BadRootManager");
-		go.AddComponent<IsoTransform> ();
-		go.AddComponent<PEElementInfo> ().cosmeticOnly = true;
-		return go.AddComponent<PEBadRootManager> ();
+		return go;
 	}
 }

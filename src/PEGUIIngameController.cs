@@ -119,7 +119,7 @@ public class PEGUIIngameController : MonoBehaviour, IPEGUIMenuController
         // Analytics name is "<chapter>-<platform scene>".
         string levelName = PEGameController.GetInstance().GetCurrentChapterName() + "-" + PEGameController.GetInstance().GetCurrentLevelController().GetCurrentPlatformScene().name;
         AnalyticsEvent.LevelQuit(levelName);
-
+        this.FadeIn();
     }
 
     /// <summary>

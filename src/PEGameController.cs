@@ -136,9 +136,7 @@ public class PEGameController : MonoBehaviour {
 	// Called at the end of a teleport out: leaves the level for the start menu through the fade.
 	public void CallTransitionToMenu ()
 	{
-		PEGUIIngameController gui = currentLevelController.GetInGameGUIController ();
-		gui.BackToMenu ();
-		gui.FadeIn ();
+		currentLevelController.GetInGameGUIController ().BackToMenu ();
 	}
 
 	// Called by the level controller while it resets its platform: the idle time starts again.

@@ -69,7 +69,9 @@ public partial class PELevelController : MonoBehaviour
 									// deadly to step on, while the tile the box leaves becomes
 									// deadly.
 									potentialFlowOccupant.isDeadlyToWalkOn = false;
-									(yOccupant.GetElementActions () as PEBoxElement).AddRenderAction (PEGameElement.GetStandarddWaitForAction (this.characterWalkStart, 0));
+									if (this.characterWalkStart != null) {
+										(yOccupant.GetElementActions () as PEBoxElement).AddRenderAction (PEGameElement.GetStandarddWaitForAction (this.characterWalkStart, 0));
+									}
 									(yOccupant.GetElementActions () as PEBoxElement).AddRenderAction (PEGameElement.GetStandardMoveAction (flowDirection, this.gameController.GetUnifiedSpeed (), 1));
 									yOccupant.SetCurrentMove (flowDirection);
 									yOccupant.SetSimulatedLoaction (yOccupant.gameObject.GetComponent<IsoTransform> ().Position + flowDirection);

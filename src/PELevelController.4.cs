@@ -1018,7 +1018,7 @@ public partial class PELevelController : MonoBehaviour
 									elementThatWillBumpIt.canWalkOn = true;
 									elementThatWillBumpIt.isAnObstacle = false;
 									elementThatWillBumpIt.SetSimulatedFloor(0);
-									elementBelow.isDeadlyToWalkOn = false;
+									endSlideElement.isDeadlyToWalkOn = false;
 								}
 								//Dans le cas d'eau ou original ou lave, la caisse fait une animation pour tomber puis s'efface, rien derriere pour le moment on verra si on veux qu'elle disparrasse
 								else if (endSlideElement.gameObject.tag == PEValuesMapping.TAG_STILL_WATER_TILE||endSlideElement.gameObject.tag == PEValuesMapping.TAG_RIVER_TILE)

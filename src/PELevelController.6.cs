@@ -391,11 +391,8 @@ public partial class PELevelController : MonoBehaviour {
                                         else
                                         {
                                             // launch of the animation to back character
-                                            ((PEMainCharacter)currentPlayableCharacter.GetComponent<PEElementInfo>().GetElementActions()).AddRenderAction(PEMainCharacter.GetAnimationActionKillFall(characterMoveOrder + 3));
-                                            ((PEMainCharacter)currentPlayableCharacter.GetComponent<PEElementInfo>().GetElementActions()).AddRenderAction(PEMainCharacter.GetActivationActionKillFall());
-                                            // As in the hero branch, the fall animation is queued
-                                            // on currentPlayableCharacter while nextElement is the
-                                            // body removed.
+                                            ((PEMainCharacter)nextElement.GetElementActions()).AddRenderAction(PEMainCharacter.GetAnimationActionKillFall(characterMoveOrder + 3));
+                                            ((PEMainCharacter)nextElement.GetElementActions()).AddRenderAction(PEMainCharacter.GetActivationActionKillFall());
                                             RemoveCorpsFromLine(nextElement, true);
                                         }
                                     }

@@ -48,12 +48,14 @@ using UnityEngine.Analytics;
 							peCharacter.AddRenderAction (PEMainCharacter.GetAnimationActionStartFire (characterMoveOrder + 4));
 							peCharacter.AddRenderAction (PEMainCharacter.GetAnimationActionEndFire (characterMoveOrder + 5));
 							// Find spikeholes under character and proceed as usual with the kill
-							PEElementInfo spikeHole = GetBelowElement (currentPlayableCharacter.GetComponent<PEElementInfo> (), true, PEValuesMapping.TAG_SPIKE_HOLE_TILE, false);
+							PEElementInfo spikeHole = GetBelowElement (character.GetComponent<PEElementInfo> (), true, PEValuesMapping.TAG_SPIKE_HOLE_TILE, false);
 							if (spikeHole != null) {
 								ApplyFireOn (spikeHole, 1.2f);
 							}
 						}
-						KillCurrentCharacter ();
+						if (character == currentPlayableCharacter) {
+							KillCurrentCharacter ();
+						}
 						// RIght the corpss needs to go to the spots layer, as corpses get killed if not there.
 						RemoveCorpsFromLine (((PEMainCharacter)peCharacter).GetComponent<PEElementInfo> (), true);
 						continueMove = false;
@@ -157,8 +159,10 @@ using UnityEngine.Analytics;
 						if (((PEBridgeTile)(belowElement.GetElementActions ())).underVoid) {
 							Vector3 divMove = characterMoveDirection / 10f;
 							int shiftFactor = 6;
-							currentCharacterMove = PEGameElement.GetShaveddMoveAction (characterMoveDirection, divMove * (10 - shiftFactor), gameController.GetUnifiedSpeed (), characterMoveOrder);
-							peCharacter.AddRenderAction (currentCharacterMove);
+							if (makeMove) {
+								currentCharacterMove = PEGameElement.GetShaveddMoveAction (characterMoveDirection, divMove * (10 - shiftFactor), gameController.GetUnifiedSpeed (), characterMoveOrder);
+								peCharacter.AddRenderAction (currentCharacterMove);
+							}
 							peCharacter.AddRenderAction (PEMainCharacter.GetAnimationActionKillFall (characterMoveOrder + 1));
 							peCharacter.AddRenderAction (PEMainCharacter.GetActivationActionKillFall ());
 							peCharacter.AddRenderAction (PEGameElement.GetInstantMoveAction (PEDirections.Down + divMove * (10 - shiftFactor), characterMoveOrder + 1));
@@ -410,6 +414,7 @@ using UnityEngine.Analytics;
 									PEMainCharacter puppetCharacter = (PEMainCharacter)elementAboveTeleporter.GetComponent<PEElementInfo> ().GetElementActions ();
 									Predicate<PERenderAction> greaterThanMove = LEThanCharacterMoveRA;
 									List<PERenderAction> puppetActions = puppetCharacter.GetCurrentActions ().FindAll (greaterThanMove);
+									puppetCharacter.RemoveAllRenderAction ();
 									puppetActions.Add (PEMainCharacter.GetActivationActionKillFall ());
 									puppetActions.Add (PEMainCharacter.GetAnimationCorpsVanish (characterMoveOrder + 1));
 									puppetCharacter.AddRenderActions (puppetActions);
