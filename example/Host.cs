@@ -17,6 +17,7 @@ public class Host
 	/// <summary>Seconds of frames run after each input, so that its consequences are seen.</summary>
 	public float settleSeconds = 2f;
 	readonly List<string> log = new List<string> ();
+	static Application.LogCallback current;
 	Dictionary<string, string> shown = new Dictionary<string, string> ();
 
 	public Host (Dictionary<string, string> layoutOverrides = null)
@@ -24,7 +25,9 @@ public class Host
 		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
 		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		Scenes.RegisterAll (layoutOverrides);
-		Application.logMessageReceived += (text, stack, type) => log.Add (type == LogType.Log ? text : type + ": " + text);
+		Application.logMessageReceived -= current;
+		current = (text, stack, type) => log.Add (type == LogType.Log ? text : type + ": " + text);
+		Application.logMessageReceived += current;
 	}
 
 	/// <summary>Every log line so far (errors, warnings, what the stand-ins recorded).</summary>
