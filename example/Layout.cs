@@ -8,8 +8,10 @@ using UnityEngine;
 /// <summary>
 /// Platforms from small text layouts.
 ///
-/// A layout file holds the platforms of one level scene, in order, separated by lines "---".
-/// '#' starts a comment. A platform is a grid, then optional setting lines.
+/// A layout file (layouts/SCENE.txt, e.g. chapter_1.txt, chapter_secrets.txt,
+/// chapter_finalBossFight.txt, chapter_startChoices.txt) holds the platforms of one level scene,
+/// in order, separated by lines "---". '#' starts a comment. A platform is a grid, then optional
+/// setting lines.
 ///
 /// Grid: one line per row, one whitespace-separated token per cell. x is the column (from 0 at
 /// the left), z the row (from 0 at the top): Nord is the next column (x + 1), Sud the previous
@@ -149,7 +151,7 @@ public static class Layout
 
 		GameObject scenery = Scenery ();
 		PEBadRootManager roots = null;
-		foreach (KeyValuePair<(int x, int floor, int z), GameObject> tile in tiles.ToArray ()) {
+		foreach (KeyValuePair<(int x, int floor, int z), GameObject> tile in tiles) {
 			PERiverTile river = tile.Value.GetComponent<PERiverTile> ();
 			if (river != null && river.GetFlowDirection () == PEDirections.None && defaultFlow != null) SetFlow (river, defaultFlow);
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Assets.UltimateIsometricToolkit.Scripts.Core;
 using UnityEngine;
 
@@ -18,7 +19,7 @@ public static class Tiles
 	public const float FLOOR_HEIGHT = 0.8f;
 
 	/// <summary>The tile letters, in the order of the table in Layout.cs.</summary>
-	public const string KINDS = "GWBOMCFIHQRLJPDSEKTAabXsfpVvrgiozn" + "k";
+	public const string KINDS = "GWBOMCFIHQRLJPDSEKTAabXVvsfprgiozkn";
 
 	public static GameObject Create (char kind, int x, int floor, int z)
 	{
@@ -50,7 +51,7 @@ public static class Tiles
 		case 'f': return Artefact ("FireArtefact", PEValuesMapping.TAG_ARTEFACT_FIRE, x, floor, z);
 		case 'p': return Artefact ("PuppetArtefact", PEValuesMapping.TAG_ARTEFACT_PUPPET, x, floor, z);
 		case 'V': return Plain<PEGroundTile> ("Poison", PEValuesMapping.TAG_POISON, x, floor, z, true);
-		case 'v': return Plain<PEGroundTile> ("FinalPoison", PEValuesMapping.TAG_POISON_FINAL, x, floor, z, true);
+		case 'v': return FinalPoison (x, floor, z);
 		case 'r': return BadRoot (x, floor, z);
 		case 'g': return Plain<PEBoxGenerator> ("BoxGenerator", PEValuesMapping.TAG_BOX_GENERATOR, x, floor, z, false);
 		case 'i': return SecretIn (x, floor, z);
@@ -404,6 +405,22 @@ public static class Tiles
 		}
 	}
 
+	/// <summary>
+	/// The boss's final poison: crossed in fire form, it sets the flames "Element_Flam_end2" that
+	/// the controller finds by name; their clip ends calling EndTPOutNotification (PEEndTPOut),
+	/// back to the menu.
+	/// </summary>
+	static GameObject FinalPoison (int x, int floor, int z)
+	{
+		GameObject go = Plain<PEGroundTile> ("FinalPoison", PEValuesMapping.TAG_POISON_FINAL, x, floor, z, true);
+		GameObject flames = Pictured (Child (go, "Element_Flam_end2"), "flames_end");
+		AnimationClip clip = new AnimationClip ("Element_Flam_end2_startFlames", CLIP_LENGTH, new AnimationEvent { functionName = "EndTPOutNotification", time = CLIP_LENGTH });
+		RuntimeAnimatorController controller = new RuntimeAnimatorController (flames.name).Bind ("startFlames", clip);
+		flames.AddComponent<Animator> ().runtimeAnimatorController = controller;
+		flames.AddComponent<PEEndTPOut> ();
+		return go;
+	}
+
 	static GameObject PressurePlate (int x, int floor, int z)
 	{
 		GameObject go = Root ("PressurePlate", PEValuesMapping.TAG_ACTIVATOR_TILE, x, floor, z);
@@ -413,7 +430,7 @@ public static class Tiles
 	}
 
 	/// <summary>The doors and bridges that a pressure plate toggles.</summary>
-	public static void Link (GameObject plate, System.Collections.Generic.List<GameObject> linked)
+	public static void Link (GameObject plate, List<GameObject> linked)
 	{
 		plate.GetComponent<PEActivatorTile> ().linkedGameObjects.AddRange (linked);
 	}
