@@ -150,12 +150,12 @@ public class Host
 		GameObject character = level.GetCharacter ();
 		if (character != null) state ["character"] = "character: " + Cell (character);
 		Scene platform = level.GetCurrentPlatformScene ();
-		int corpses = 0;
-		foreach (GameObject go in platform.GetRootGameObjects ().Concat (character != null ? new [] { character } : new GameObject[0])) {
-			PEElementInfo info = go.GetComponent<PEElementInfo> ();
-			if (info == null || go == character) continue;
+		int corpses = 0, index = 0;
+		foreach (GameObject go in platform.GetRootGameObjects ()) {
+			index++;
+			if (go.GetComponent<PEElementInfo> () == null || go == character) continue;
 			if (go.tag == PEValuesMapping.TAG_CORPS) corpses++;
-			state ["element " + go.GetInstanceID ()] = "  " + go.name + ": " + go.tag + " " + Cell (go);
+			state ["element " + platform.name + " " + index] = "  " + go.name + ": " + go.tag + " " + Cell (go);
 		}
 		state ["deaths"] = "corpses on the platform: " + corpses;
 		return state;
