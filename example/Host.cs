@@ -18,6 +18,7 @@ public class Host
 	public float settleSeconds = 2f;
 	readonly List<string> log = new List<string> ();
 	static Application.LogCallback current;
+	static readonly Dictionary<GameObject, string> keys = new Dictionary<GameObject, string> ();
 	Dictionary<string, string> shown = new Dictionary<string, string> ();
 
 	public Host (Dictionary<string, string> layoutOverrides = null)
@@ -155,7 +156,15 @@ public class Host
 			index++;
 			if (go.GetComponent<PEElementInfo> () == null || go == character) continue;
 			if (go.tag == PEValuesMapping.TAG_CORPS) corpses++;
-			state ["element " + platform.name + " " + index] = "  " + go.name + ": " + go.tag + " " + Cell (go);
+			// An element keeps the key of its first place in its scene, so a reloaded platform's
+			// unchanged elements match their former selves and a destroyed one moves no other.
+			string key;
+			if (!keys.TryGetValue (go, out key)) {
+				key = "element " + platform.name + " " + index;
+				while (keys.Any (k => k.Value == key && k.Key != null && k.Key.scene == platform)) key += "'";
+				keys [go] = key;
+			}
+			state [key] = "  " + go.name + ": " + go.tag + " " + Cell (go);
 		}
 		state ["deaths"] = "corpses on the platform: " + corpses;
 		return state;

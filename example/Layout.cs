@@ -49,10 +49,12 @@ using UnityEngine;
 ///                              else the door at the second cell is closed
 ///   pattern X,Z POS [2]        boss random-kill ground that is part of a pattern (pattern 2)
 ///   enddoor X,Z N              boss door that stays shut until secret level N is open
+///   afloat X,Z                 the box standing on this river or still water floats in it
+///                              (floor 0), as a box pushed in does
 /// </summary>
 public static class Layout
 {
-	static readonly string[] keywords = { "link", "closed", "bridge", "tele", "flow", "arrow", "boulder", "secret", "back", "secretwall", "pattern", "enddoor" };
+	static readonly string[] keywords = { "link", "closed", "bridge", "tele", "flow", "arrow", "boulder", "secret", "back", "secretwall", "pattern", "enddoor", "afloat" };
 
 	/// <summary>Letters an arrow line passes over (besides empty floors).</summary>
 	const string ARROW_PASSES = "BOMDa";
@@ -275,6 +277,12 @@ public static class Layout
 				tile.isPattern2 = words.Length > 3;
 				tile.patternPosition = position;
 			}
+			return null;
+		}
+		case "afloat": {
+			(int x, int floor, int z) water = Locate (grid, words [1], "RQ");
+			if (Letter (grid, water.x, water.floor + 1, water.z) != 'B') throw new ArgumentException ("no box right on the water at " + words [1]);
+			if (tiles != null) Tiles.Afloat (tiles [(water.x, water.floor + 1, water.z)], tiles [water]);
 			return null;
 		}
 		case "enddoor": {

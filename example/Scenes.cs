@@ -176,7 +176,7 @@ public static class Scenes
 
 	/// <summary>
 	/// The start menu's screens: settings, main and one per chapter, stacked vertically; level
-	/// buttons per chapter (LevelsChapterN/LevelK, LevelBonusK), volumes, control mode, boss,
+	/// buttons per chapter (LevelsChapterN/LevelK, LevelBonus(N-1)), volumes, control mode, boss,
 	/// credits, premium link and exit.
 	/// </summary>
 	static void StartMenuContent ()
@@ -225,7 +225,6 @@ public static class Scenes
 		Animated (Make ("menu_plant_main", mainFore), "Grow", "In");
 		Button ("ButtonUp", mainFore, menu.PreparePreviousScreen);
 		Button ("ButtonDown", mainFore, menu.PrepareNextScreen);
-		Button ("Cinematic", mainFore, () => menu.LoadCinematic (1));
 		GameObject boss = Make ("BossButton", mainFore);
 		boss.AddComponent<Image> ();
 		Make ("BossIcon", boss).AddComponent<Image> ().enabled = false;
@@ -251,6 +250,8 @@ public static class Scenes
 			Animated (Make ("Anm_stele", fore), "InMenu", "OutMenu");
 			Button ("ButtonUp", fore, menu.PreparePreviousScreen);
 			Button ("ButtonDown", fore, menu.PrepareNextScreen);
+			// The first cinematic replays from chapter 1's screen (leaving a screen plays its chapter's animations out).
+			if (chapter == 1) Button ("Cinematic", fore, () => menu.LoadCinematic (1));
 			GameObject levels = Make ("LevelsChapter" + chapter, screen);
 			Animated (Make ("LvlPillar", levels), "InitOn", "FirstArrival", "ArrivesUp", "ArrivesDown", "MoveUp", "MoveDown");
 			int count = Layout.ParseFile (File.ReadAllText (Path.Combine (LayoutFolder, chapterScenes [chapter - 1] + ".txt"))).Count;
@@ -258,8 +259,9 @@ public static class Scenes
 				int index = level;
 				Button ("Level" + level, levels, () => menu.LoadLevel (index));
 			}
+			// The bonus button is named after its secret level: the manager reads its last digit.
 			int secret = chapter - 1;
-			Button ("LevelBonus" + chapter, levels, () => menu.LoadSecret (secret));
+			Button ("LevelBonus" + secret, levels, () => menu.LoadSecret (secret));
 			levels.AddComponent<PEGUIMenuLevelButtonManager> ();
 		}
 	}
@@ -383,7 +385,9 @@ public static class Scenes
 	/// <summary>The cinematic itself: one clip whose end notifies the director.</summary>
 	static void CinematicContent (string name)
 	{
-		Make (PEValuesMapping.CINEMATIC_DIRECTOR).AddComponent<PECinematicScript> ();
+		PECinematicScript director = Make (PEValuesMapping.CINEMATIC_DIRECTOR).AddComponent<PECinematicScript> ();
+		// The first cinematic leads into chapter 1 (the menu loaded it as the current chapter).
+		if (name == PEValuesMapping.SCENENAME_CINEMATIC_1) director.nextChapterName = PEValuesMapping.SCENENAME_CHAPTER_1;
 		GameObject actor = Make ("CinematicActor");
 		actor.AddComponent<PECinematicEndNotifier> ();
 		RuntimeAnimatorController controller = new RuntimeAnimatorController (name);

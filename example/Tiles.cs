@@ -180,6 +180,17 @@ public static class Tiles
 		return go;
 	}
 
+	/// <summary>A box floating in the water below it (floor 0), as a box pushed in: walkable, no obstacle, the water harmless there.</summary>
+	public static void Afloat (GameObject box, GameObject water)
+	{
+		PEElementInfo info = box.GetComponent<PEElementInfo> ();
+		info.floor = water.GetComponent<PEElementInfo> ().floor;
+		box.GetComponent<IsoTransform> ().Position = water.GetComponent<IsoTransform> ().Position;
+		info.isAnObstacle = false;
+		info.canWalkOn = true;
+		water.GetComponent<PEElementInfo> ().isDeadlyToWalkOn = false;
+	}
+
 	static GameObject Barrel (int x, int floor, int z)
 	{
 		GameObject go = Root ("Barrel", PEValuesMapping.TAG_POWDER_BOX, x, floor, z);

@@ -134,6 +134,13 @@ namespace UnityEngine
 		public Component AddComponent (Type type)
 		{
 			Component c = (Component)Activator.CreateInstance (type, true);
+			if (c is Transform t) {
+				// As in Unity, a RectTransform replaces the object's Transform.
+				t.gameObjectRef = this;
+				t.Replace (transform);
+				components [0] = t;
+				return t;
+			}
 			AddComponentInternal (c);
 			PlayerLoop.ComponentAdded (c);
 			return c;
@@ -346,6 +353,18 @@ namespace UnityEngine
 		public void Translate (Vector3 translation) { localPosition += translation; }
 
 		public IEnumerator GetEnumerator () { return children.ToList ().GetEnumerator (); }
+
+		/// <summary>Takes the place of the object's old transform in the hierarchy.</summary>
+		internal void Replace (Transform old)
+		{
+			parentRef = old.parentRef;
+			if (parentRef != null) parentRef.children [parentRef.children.IndexOf (old)] = this;
+			children.AddRange (old.children);
+			foreach (Transform child in children) child.parentRef = this;
+			localPosition = old.localPosition;
+			localRotation = old.localRotation;
+			localScale = old.localScale;
+		}
 	}
 
 	public class RectTransform : Transform

@@ -49,6 +49,13 @@ public abstract class GameTest : IDisposable
 		host.Start (levelScene, 4f);
 	}
 
+	/// <summary>Opens a platform of chapter 1 built from this layout (example/Layout.cs), in place of chapter 1's.</summary>
+	protected void PlayLayout (string layout, int platform = 0)
+	{
+		global::Scenes.RegisterAll (new Dictionary<string, string> { { PEValuesMapping.SCENENAME_CHAPTER_1, layout } });
+		Play (PEValuesMapping.SCENENAME_CHAPTER_1, 0, platform);
+	}
+
 	/// <summary>Runs a typed command as the example does; returns what it printed.</summary>
 	protected List<string> Do (string command) { return host.Execute (command); }
 
