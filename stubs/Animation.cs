@@ -29,8 +29,6 @@ namespace UnityEngine
 
 		public float length { get; set; }
 
-		public bool isLooping { get; set; }
-
 		public AnimationEvent[] events { get { return eventList.ToArray (); } }
 
 		public void AddEvent (AnimationEvent evt) { eventList.Add (evt); }
@@ -70,7 +68,6 @@ namespace UnityEngine
 		[System.NonSerialized] bool registered;
 
 		/// <summary>The clip now playing and its play time (for the host's printout).</summary>
-		public AnimationClip currentClip { get { return playing; } }
 
 		public float speed { get; set; } = 1f;
 
@@ -89,15 +86,9 @@ namespace UnityEngine
 			}
 		}
 
-		public void ResetTrigger (string name) { parameters.Remove (name); }
-
 		public void SetBool (string name, bool value) { parameters [name] = value; }
 
-		public bool GetBool (string name) { object v; return parameters.TryGetValue (name, out v) && v is bool b && b; }
-
 		public void SetInteger (string name, int value) { parameters [name] = value; }
-
-		public int GetInteger (string name) { object v; return parameters.TryGetValue (name, out v) && v is int i ? i : 0; }
 
 		public void SetFloat (string name, float value) { parameters [name] = value; }
 
@@ -126,10 +117,7 @@ namespace UnityEngine
 			foreach (AnimationEvent ev in clip.events.OrderBy (e => e.time)) {
 				if (ev.time > from && ev.time <= playTime && !destroyed) gameObject.SendMessage (ev.functionName, ev, SendMessageOptions.DontRequireReceiver);
 			}
-			if (playing == clip && playTime >= clip.length) {
-				if (clip.isLooping) playTime -= clip.length;
-				else playing = null;
-			}
+			if (playing == clip && playTime >= clip.length) playing = null;
 		}
 	}
 }

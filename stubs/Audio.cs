@@ -20,10 +20,7 @@ namespace UnityEngine
 		public AudioClip clip;
 		public float volume = 1f;
 		public bool loop;
-		public bool mute;
 		public bool playOnAwake;
-		public float pitch = 1f;
-		public Audio.AudioMixerGroup outputAudioMixerGroup;
 		float startedAt = float.NegativeInfinity;
 		AudioClip started;
 
@@ -40,23 +37,13 @@ namespace UnityEngine
 			startedAt = Time.time;
 		}
 
-		public void PlayOneShot (AudioClip oneShot, float volumeScale = 1f)
-		{
-			if (oneShot == null) return;
-			started = oneShot;
-			startedAt = Time.time;
-		}
-
 		public void Stop () { started = null; }
 
-		public void Pause () { started = null; }
 	}
 }
 
 namespace UnityEngine.Audio
 {
-	public class AudioMixerGroup : Object { }
-
 	public class AudioMixer : Object
 	{
 		readonly Dictionary<string, float> exposed = new Dictionary<string, float> ();

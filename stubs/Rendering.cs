@@ -25,18 +25,16 @@ namespace UnityEngine
 		[System.NonSerialized] Material own;
 		public bool enabled = true;
 		public int sortingOrder;
-		public string sortingLayerName = "Default";
 
 		public Material material { get { return own ?? (own = new Material ()); } set { own = value; } }
 
-		public Material sharedMaterial { get { return material; } set { material = value; } }
 	}
 
 	public class SpriteRenderer : Renderer
 	{
 		public Sprite sprite;
 		public Color color = Color.white;
-		public bool flipX, flipY;
+		public bool flipX;
 	}
 
 	public class ParticleSystemRenderer : Renderer { }
@@ -47,8 +45,6 @@ namespace UnityEngine
 		public bool playOnAwake = true;
 
 		public bool isPlaying { get { return playing && gameObject.activeInHierarchy; } }
-
-		public bool isStopped { get { return !isPlaying; } }
 
 		public void Play () { playing = true; }
 
@@ -64,8 +60,6 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public float orthographicSize = 5f;
-		public bool orthographic = true;
-		public Color backgroundColor = Color.black;
 
 		public static Camera main {
 			get {

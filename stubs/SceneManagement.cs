@@ -23,8 +23,6 @@ namespace UnityEngine.SceneManagement
 
 		public bool isLoaded { get { return data != null && data.isLoaded; } }
 
-		public int rootCount { get { return data == null ? 0 : data.roots.Count; } }
-
 		public bool IsValid () { return data != null; }
 
 		public GameObject[] GetRootGameObjects () { return data == null ? new GameObject[0] : data.roots.Where (g => g).ToArray (); }
@@ -42,8 +40,6 @@ namespace UnityEngine.SceneManagement
 	{
 		static readonly List<Scene> loaded = new List<Scene> ();
 		internal static Scene activeScene;
-
-		public static event Action<Scene, LoadSceneMode> sceneLoaded;
 
 		internal static void ResetScenes ()
 		{
@@ -64,13 +60,6 @@ namespace UnityEngine.SceneManagement
 
 		public static Scene GetActiveScene () { return activeScene; }
 
-		public static bool SetActiveScene (Scene scene)
-		{
-			if (!scene.isLoaded) return false;
-			activeScene = scene;
-			return true;
-		}
-
 		public static Scene GetSceneByName (string name) { return loaded.FirstOrDefault (s => s.name == name); }
 
 		public static void LoadScene (string sceneName, LoadSceneMode mode = LoadSceneMode.Single) { LoadSceneAsync (sceneName, mode); }
@@ -90,7 +79,6 @@ namespace UnityEngine.SceneManagement
 				PlayerLoop.BuildScene (scene);
 				if (mode == LoadSceneMode.Single || !activeScene.IsValid ()) activeScene = scene;
 				PlayerLoop.WakeAll (scene.GetRootGameObjects ());
-				sceneLoaded?.Invoke (scene, mode);
 				op.Complete ();
 			});
 			return op;

@@ -97,13 +97,10 @@ namespace UnityEngine.UI
 	public class Image : Graphic
 	{
 		public Sprite sprite;
-		public float fillAmount = 1f;
 	}
 
 	public class Text : Graphic
 	{
 		public string text = "";
 	}
-
-	public class CanvasScaler : MonoBehaviour { }
 }

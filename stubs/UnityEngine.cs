@@ -11,14 +11,7 @@ using UnityEngine.SceneManagement;
 namespace UnityEngine
 {
 	[AttributeUsage (AttributeTargets.Field)] public class SerializeField : Attribute { }
-	[AttributeUsage (AttributeTargets.Field)] public class HideInInspector : Attribute { }
 	[AttributeUsage (AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute (string tooltip) { } }
-	[AttributeUsage (AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute (string header) { } }
-	[AttributeUsage (AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute (float min, float max) { } }
-	[AttributeUsage (AttributeTargets.Field)] public class TextAreaAttribute : Attribute { }
-	[AttributeUsage (AttributeTargets.Class)] public class RequireComponent : Attribute { public RequireComponent (Type type) { } }
-	[AttributeUsage (AttributeTargets.Class)] public class DisallowMultipleComponent : Attribute { }
-	[AttributeUsage (AttributeTargets.Class)] public class ExecuteInEditMode : Attribute { }
 
 	public class Object
 	{
@@ -173,15 +166,6 @@ namespace UnityEngine
 			foreach (Transform child in go.transform) Collect (child.gameObject, includeInactive, found);
 		}
 
-		public T GetComponentInParent<T> ()
-		{
-			for (Transform t = transform; t != null; t = t.parent) {
-				T c = t.gameObject.GetComponent<T> ();
-				if (c != null) return c;
-			}
-			return default (T);
-		}
-
 		public void SendMessage (string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
 			bool received = false;
@@ -193,15 +177,6 @@ namespace UnityEngine
 		}
 
 		public static GameObject Find (string name) { return PlayerLoop.FindGameObject (name); }
-
-		public static GameObject FindWithTag (string tag) { return FindGameObjectsWithTag (tag).FirstOrDefault (); }
-
-		public static GameObject FindGameObjectWithTag (string tag) { return FindWithTag (tag); }
-
-		public static GameObject[] FindGameObjectsWithTag (string tag)
-		{
-			return FindObjectsOfType<GameObject> ().Where (g => g.tag == tag).ToArray ();
-		}
 	}
 
 	public class Component : Object
@@ -229,8 +204,6 @@ namespace UnityEngine
 
 		public T[] GetComponentsInChildren<T> (bool includeInactive = false) { return gameObjectRef.GetComponentsInChildren<T> (includeInactive); }
 
-		public T GetComponentInParent<T> () { return gameObjectRef.GetComponentInParent<T> (); }
-
 		public void SendMessage (string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
 			gameObjectRef.SendMessage (methodName, value, options);
@@ -252,7 +225,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool isActiveAndEnabled { get { return enabledValue && gameObject.activeInHierarchy; } }
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -262,8 +234,6 @@ namespace UnityEngine
 		public void StopCoroutine (Coroutine routine) { if (routine != null) routine.stopped = true; }
 
 		public void StopCoroutine (IEnumerator routine) { PlayerLoop.StopCoroutines (this, routine); }
-
-		public void StopAllCoroutines () { PlayerLoop.StopCoroutines (this, null); }
 
 		public void Invoke (string methodName, float time)
 		{
@@ -276,7 +246,6 @@ namespace UnityEngine
 			PlayerLoop.Call (this, methodName, null);
 		}
 
-		public static void print (object message) { Debug.Log (message); }
 	}
 
 	public class Transform : Component, IEnumerable
@@ -294,18 +263,12 @@ namespace UnityEngine
 
 		public Transform root { get { return parentRef == null ? this : parentRef.root; } }
 
-		public int childCount { get { return children.Count; } }
-
 		public Vector3 position {
 			get { return parentRef == null ? localPosition : parentRef.position + localPosition; }
 			set { localPosition = parentRef == null ? value : value - parentRef.position; }
 		}
 
 		public Quaternion rotation { get { return localRotation; } set { localRotation = value; } }
-
-		public Vector3 eulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler (value); } }
-
-		public Vector3 localEulerAngles { get { return eulerAngles; } set { eulerAngles = value; } }
 
 		public void SetParent (Transform p) { SetParent (p, true); }
 
@@ -332,8 +295,6 @@ namespace UnityEngine
 			if (parentRef != null) parentRef.children.Remove (this);
 		}
 
-		public Transform GetChild (int index) { return children [index]; }
-
 		public Transform Find (string path)
 		{
 			Transform current = this;
@@ -342,12 +303,6 @@ namespace UnityEngine
 				if (current == null) return null;
 			}
 			return current;
-		}
-
-		public bool IsChildOf (Transform other)
-		{
-			for (Transform t = this; t != null; t = t.parentRef) if (t == other) return true;
-			return false;
 		}
 
 		public void Translate (Vector3 translation) { localPosition += translation; }
@@ -369,8 +324,6 @@ namespace UnityEngine
 
 	public class RectTransform : Transform
 	{
-		public Vector2 anchoredPosition { get; set; }
-		public Vector2 sizeDelta { get; set; }
 	}
 
 	public class YieldInstruction { }
@@ -381,10 +334,6 @@ namespace UnityEngine
 
 		public WaitForSeconds (float seconds) { this.seconds = seconds; }
 	}
-
-	public class WaitForEndOfFrame : YieldInstruction { }
-
-	public class WaitForFixedUpdate : YieldInstruction { }
 
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
@@ -401,15 +350,6 @@ namespace UnityEngine
 		public WaitUntil (Func<bool> predicate) { this.predicate = predicate; }
 
 		public override bool keepWaiting { get { return !predicate (); } }
-	}
-
-	public class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> predicate;
-
-		public WaitWhile (Func<bool> predicate) { this.predicate = predicate; }
-
-		public override bool keepWaiting { get { return predicate (); } }
 	}
 
 	public class Coroutine : YieldInstruction
@@ -433,7 +373,6 @@ namespace UnityEngine
 	{
 		public bool isDone { get; internal set; }
 		public float progress { get { return isDone ? 1f : 0f; } }
-		public bool allowSceneActivation { get; set; } = true;
 		public int priority { get; set; }
 		public event Action<AsyncOperation> completed;
 
@@ -448,12 +387,7 @@ namespace UnityEngine
 	{
 		public static float time { get; internal set; }
 		public static float deltaTime { get; internal set; } = 0.02f;
-		public static float unscaledTime { get { return time; } }
-		public static float unscaledDeltaTime { get { return deltaTime; } }
-		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float timeScale { get; set; } = 1f;
-		public static float timeSinceLevelLoad { get { return time; } }
-		public static float realtimeSinceStartup { get { return time; } }
 		public static int frameCount { get; internal set; }
 	}
 
@@ -476,8 +410,6 @@ namespace UnityEngine
 		public static void LogError (object message, Object context) { LogError (message); }
 	}
 
-	public enum RuntimePlatform { LinuxPlayer, Android, IPhonePlayer }
-
 	public static class Application
 	{
 		public delegate void LogCallback (string condition, string stackTrace, LogType type);
@@ -488,16 +420,6 @@ namespace UnityEngine
 		public static event Action quitting;
 
 		public static string persistentDataPath { get; set; } = System.IO.Path.Combine (System.IO.Path.GetTempPath (), "unity-stand-in");
-
-		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-
-		public static bool isEditor { get { return false; } }
-
-		public static bool isMobilePlatform { get { return false; } }
-
-		public static string version { get { return "1.0"; } }
-
-		public static int targetFrameRate { get; set; }
 
 		internal static void Report (LogType type, object message)
 		{

@@ -11,8 +11,6 @@ namespace UnityEngine
 
 		public Vector2 (float x, float y) { this.x = x; this.y = y; }
 
-		public static Vector2 zero { get { return new Vector2 (0, 0); } }
-
 		public float magnitude { get { return (float)Math.Sqrt (x * x + y * y); } }
 
 		public static Vector2 operator + (Vector2 a, Vector2 b) { return new Vector2 (a.x + b.x, a.y + b.y); }
@@ -38,12 +36,6 @@ namespace UnityEngine
 
 		public static Vector3 zero { get { return new Vector3 (0, 0, 0); } }
 		public static Vector3 one { get { return new Vector3 (1, 1, 1); } }
-		public static Vector3 up { get { return new Vector3 (0, 1, 0); } }
-		public static Vector3 down { get { return new Vector3 (0, -1, 0); } }
-		public static Vector3 left { get { return new Vector3 (-1, 0, 0); } }
-		public static Vector3 right { get { return new Vector3 (1, 0, 0); } }
-		public static Vector3 forward { get { return new Vector3 (0, 0, 1); } }
-		public static Vector3 back { get { return new Vector3 (0, 0, -1); } }
 
 		public float magnitude { get { return (float)Math.Sqrt (x * x + y * y + z * z); } }
 
@@ -57,17 +49,7 @@ namespace UnityEngine
 			return m > 1e-5f ? v / m : zero;
 		}
 
-		public static float Distance (Vector3 a, Vector3 b) { return (a - b).magnitude; }
-
 		public static float Dot (Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
-
-		public static Vector3 Lerp (Vector3 a, Vector3 b, float t)
-		{
-			t = Mathf.Clamp01 (t);
-			return a + (b - a) * t;
-		}
-
-		public static Vector3 Scale (Vector3 a, Vector3 b) { return new Vector3 (a.x * b.x, a.y * b.y, a.z * b.z); }
 
 		public static Vector3 operator + (Vector3 a, Vector3 b) { return new Vector3 (a.x + b.x, a.y + b.y, a.z + b.z); }
 
@@ -96,25 +78,14 @@ namespace UnityEngine
 		public override string ToString () { return string.Format (CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z); }
 	}
 
+	/// <summary>A rotation kept as its Euler angles (the scripts only build and hand rotations on).</summary>
 	public struct Quaternion
 	{
-		public float x, y, z, w;
 		Vector3 euler;
 
-		public static Quaternion identity { get { return new Quaternion { w = 1 }; } }
+		public static Quaternion identity { get { return new Quaternion (); } }
 
-		public static Quaternion Euler (float x, float y, float z) { return Euler (new Vector3 (x, y, z)); }
-
-		public static Quaternion Euler (Vector3 angles)
-		{
-			double cx = Math.Cos (angles.x * Mathf.Deg2Rad / 2), sx = Math.Sin (angles.x * Mathf.Deg2Rad / 2);
-			double cy = Math.Cos (angles.y * Mathf.Deg2Rad / 2), sy = Math.Sin (angles.y * Mathf.Deg2Rad / 2);
-			double cz = Math.Cos (angles.z * Mathf.Deg2Rad / 2), sz = Math.Sin (angles.z * Mathf.Deg2Rad / 2);
-			return new Quaternion {
-				w = (float)(cx * cy * cz + sx * sy * sz), x = (float)(sx * cy * cz + cx * sy * sz),
-				y = (float)(cx * sy * cz - sx * cy * sz), z = (float)(cx * cy * sz - sx * sy * cz), euler = angles
-			};
-		}
+		public static Quaternion Euler (float x, float y, float z) { return new Quaternion { euler = new Vector3 (x, y, z) }; }
 
 		public Vector3 eulerAngles { get { return euler; } }
 	}
@@ -128,15 +99,6 @@ namespace UnityEngine
 		public static Color white { get { return new Color (1, 1, 1); } }
 		public static Color black { get { return new Color (0, 0, 0); } }
 		public static Color blue { get { return new Color (0, 0, 1); } }
-		public static Color red { get { return new Color (1, 0, 0); } }
-		public static Color green { get { return new Color (0, 1, 0); } }
-		public static Color clear { get { return new Color (0, 0, 0, 0); } }
-
-		public static Color Lerp (Color a, Color b, float t)
-		{
-			t = Mathf.Clamp01 (t);
-			return new Color (a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
-		}
 
 		public static bool operator == (Color a, Color b) { return a.r == b.r && a.g == b.g && a.b == b.b && a.a == b.a; }
 
@@ -151,9 +113,6 @@ namespace UnityEngine
 
 	public static class Mathf
 	{
-		public const float PI = (float)Math.PI;
-		public const float Deg2Rad = PI / 180f;
-		public const float Rad2Deg = 180f / PI;
 
 		public static float Abs (float f) { return Math.Abs (f); }
 
@@ -163,10 +122,6 @@ namespace UnityEngine
 
 		public static float Clamp (float v, float min, float max) { return v < min ? min : v > max ? max : v; }
 
-		public static int Clamp (int v, int min, int max) { return v < min ? min : v > max ? max : v; }
-
-		public static float Lerp (float a, float b, float t) { return a + (b - a) * Clamp01 (t); }
-
 		public static float SmoothStep (float from, float to, float t)
 		{
 			t = Clamp01 (t);
@@ -174,39 +129,8 @@ namespace UnityEngine
 			return to * t + from * (1f - t);
 		}
 
-		public static float Min (float a, float b) { return a < b ? a : b; }
-
-		public static float Max (float a, float b) { return a > b ? a : b; }
-
-		public static int Min (int a, int b) { return a < b ? a : b; }
-
 		public static int Max (int a, int b) { return a > b ? a : b; }
 
-		public static float Sqrt (float f) { return (float)Math.Sqrt (f); }
-
-		public static float Sin (float f) { return (float)Math.Sin (f); }
-
-		public static float Cos (float f) { return (float)Math.Cos (f); }
-
-		public static float Round (float f) { return (float)Math.Round (f, MidpointRounding.ToEven); }
-
-		public static int RoundToInt (float f) { return (int)Math.Round (f, MidpointRounding.ToEven); }
-
-		public static int FloorToInt (float f) { return (int)Math.Floor (f); }
-
-		public static int CeilToInt (float f) { return (int)Math.Ceiling (f); }
-
-		public static float Floor (float f) { return (float)Math.Floor (f); }
-
-		public static float Sign (float f) { return f >= 0 ? 1f : -1f; }
-
-		public static bool Approximately (float a, float b) { return Math.Abs (b - a) < Math.Max (1e-6f * Math.Max (Math.Abs (a), Math.Abs (b)), 1e-45f * 8); }
-
-		public static float PingPong (float t, float length)
-		{
-			t = t % (length * 2);
-			return length - Math.Abs (t - length);
-		}
 	}
 
 	public static class Random
@@ -217,11 +141,6 @@ namespace UnityEngine
 
 		/// <summary>Max exclusive, as Unity's int Range.</summary>
 		public static int Range (int min, int max) { return max <= min ? min : generator.Next (min, max); }
-
-		/// <summary>Max inclusive, as Unity's float Range.</summary>
-		public static float Range (float min, float max) { return min + (float)generator.NextDouble () * (max - min); }
-
-		public static float value { get { return (float)generator.NextDouble (); } }
 	}
 
 	public static class Screen
@@ -240,11 +159,5 @@ namespace UnityEngine
 
 		public static string LayerToName (int layer) { return layer >= 0 && layer < names.Length ? names [layer] : ""; }
 
-		public static int GetMask (params string[] layerNames)
-		{
-			int mask = 0;
-			foreach (string n in layerNames) if (NameToLayer (n) >= 0) mask |= 1 << NameToLayer (n);
-			return mask;
-		}
 	}
 }
