@@ -142,6 +142,7 @@ public class Host
 		PEGameController game = PEGameController.GetInstance ();
 		state ["chapter"] = "chapter: " + (game.GetCurrentChapterNumber () + 1) + " (" + game.GetCurrentChapterName () + "), platform " + game.GetCurrentPlatform ()
 			+ ", discovered " + game.GetCurrentDiscoveresdChapter () + ", most advanced platform " + game.GetMostAdvancedPlatform ();
+		state ["settings"] = "settings: music " + game.GetCurrentMusicLvl () + " dB, sound effects " + game.GetCurrentSFXLvl () + " dB, " + (game.GetUseQuadGUI () ? "quad buttons" : "swipes");
 		PEMusicManager music = PEMusicManager.GetInstance ();
 		if (music != null && music.MusicAudioSource != null)
 			state ["music"] = "music: " + (music.MusicAudioSource.isPlaying ? music.MusicAudioSource.clip.name : "none");

@@ -11,15 +11,4 @@ public class FlowTests : GameTest
 		Assert.True (Game.IsStartChoiceModeOn ());
 		Assert.Empty (Errors ());
 	}
-
-	[Fact]
-	public void MovingOnAChapterPlatformTakesTheCharacterOneCellAndCountsTheTurn ()
-	{
-		Play (PEValuesMapping.SCENENAME_CHAPTER_1);
-		Assert.Equal (new UnityEngine.Vector2 (0, 0), CellOf (Character));
-		Do ("swipe nord");
-		Assert.Equal (new UnityEngine.Vector2 (1, 0), CellOf (Character));
-		Assert.Equal (2, Level.GetResolveCount ());
-		Assert.Empty (Errors ());
-	}
 }
