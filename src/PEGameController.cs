@@ -18,7 +18,7 @@ public class PEGameController : MonoBehaviour {
 
 	public BuildType buildType = BuildType.Premium;
 	// On a Lite build, reaching this platform number sends the player to the premium ad scene.
-	public int playablePlatformsOnLite = 3;
+	public int playablePlatformsOnLite = 2;
 	public PEAdsManager adsManager = new PEAdsManager ();
 
 	// Registered by the scenes

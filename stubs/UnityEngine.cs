@@ -765,7 +765,7 @@ namespace UnityEngine
 			foreach (GameObject go in objects) {
 				if (!Object.Alive (go) || (!includeInactive && !go.activeInHierarchy)) continue;
 				if (type.IsInstanceOfType (go)) found.Add (go);
-				else found.AddRange (go.components.Where (c => Object.Alive (c) && type.IsInstanceOfType (c) && (includeInactive || !(c is Behaviour b) || b.enabled)));
+				else found.AddRange (go.components.Where (c => Object.Alive (c) && type.IsInstanceOfType (c)));
 			}
 			Array typed = Array.CreateInstance (type, found.Count);
 			for (int i = 0; i < found.Count; i++) typed.SetValue (found [i], i);
