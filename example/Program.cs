@@ -27,7 +27,13 @@ public static class Program
 			}
 		}
 		Directory.CreateDirectory (Application.persistentDataPath);
-		Host host = new Host (layouts);
+		Host host;
+		try {
+			host = new Host (layouts);
+		} catch (ArgumentException e) {
+			Console.Error.WriteLine ("bad layout: " + e.Message);
+			return 2;
+		}
 		if (build != null) PEGameController.GetInstance ().buildType = (PEGameController.BuildType)Enum.Parse (typeof (PEGameController.BuildType), build, true);
 		host.Start ();
 		foreach (string line in host.Log) Console.WriteLine (line);
