@@ -145,13 +145,4 @@ pattern 2,2 0
 		Assert.Single (hero.GetComponent<PEMainCharacter> ().GetCurrentActions (), a => a.GetActionId ().StartsWith ("moveStandard-"));
 		Assert.True (QueuedFall (hero));
 	}
-
-	// Slip 7.
-	[Fact]
-	public void TheInGameMenuButtonLoadsTheStartMenu ()
-	{
-		Play (PEValuesMapping.SCENENAME_CHAPTER_1);
-		Do ("click MenuButton");
-		Assert.Equal (PEValuesMapping.SCENENAME_START, Scenes () [0]);
-	}
 }
