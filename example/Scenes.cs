@@ -118,6 +118,14 @@ public static class Scenes
 		return fading;
 	}
 
+	/// <summary>The touch effect played on every button and toggle of the loaded scenes.</summary>
+	static void ButtonEffects (GameObject parent)
+	{
+		PEGUIButtonEffectManager effects = Make ("ButtonEffects", parent).AddComponent<PEGUIButtonEffectManager> ();
+		effects.effect = Make ("ButtonEffect", parent, false);
+		effects.duration = 0.5f;
+	}
+
 	static AudioClip[] Tracks (string name)
 	{
 		return new [] { new AudioClip (name, 120f) };
@@ -191,6 +199,7 @@ public static class Scenes
 		foreach (string sound in new [] { PEValuesMapping.INTERSCREEN_AUDIO, "TPIn", "TPOut" }) Sound (sound, audioFx);
 		audioFx.AddComponent<PESupervisorAudio> ();
 		menu.sampleSFX = Sound ("SampleSFX", root);
+		ButtonEffects (root);
 
 		GameObject screens = Make ("Screens", root);
 		screens.AddComponent<RectTransform> ();
@@ -355,6 +364,13 @@ public static class Scenes
 		ingame.premiumAdBanner = Make ("PremiumAdBanner", gui, false);
 		Button ("ResetButton", gui, ingame.ResetClicked);
 		Button ("MenuButton", gui, ingame.BackToMenu);
+		ButtonEffects (gui);
+		PEPlayerVisualHelp help = gui.AddComponent<PEPlayerVisualHelp> ();
+		help.swipeGesture = Make ("SwipeGesture", gui);
+		help.quadGesture = Make ("QuadGesture", gui);
+		PEFingerFeedbackGUI feedback = gui.AddComponent<PEFingerFeedbackGUI> ();
+		feedback.spawn = Make ("TapFeedback", gui, false);
+		feedback.spawn.AddComponent<PESelfDestroy> ();
 		level.guiIngame = gui;
 		Make ("LeanTouch").AddComponent<LeanTouch> ();
 		PEFadingScreenGUI fading = FadingScreen (gui);
@@ -388,10 +404,14 @@ public static class Scenes
 		PECinematicScript director = Make (PEValuesMapping.CINEMATIC_DIRECTOR).AddComponent<PECinematicScript> ();
 		// The first cinematic leads into chapter 1 (the menu loaded it as the current chapter).
 		if (name == PEValuesMapping.SCENENAME_CINEMATIC_1) director.nextChapterName = PEValuesMapping.SCENENAME_CHAPTER_1;
+		GameObject audio = Make ("CinematicAudio");
+		audio.AddComponent<PEAudioManager> ().cinematicWallOpen = Sound ("CinematicWallOpen", audio);
 		GameObject actor = Make ("CinematicActor");
 		actor.AddComponent<PECinematicEndNotifier> ();
+		actor.AddComponent<PECinematicWallSoundHandel> ();
 		RuntimeAnimatorController controller = new RuntimeAnimatorController (name);
 		controller.defaultClip = EventClip (name, 3f, "NotifyEndCinematic");
+		controller.defaultClip.AddEvent (new AnimationEvent { functionName = "PlayACinematicWallOpen", time = 1f });
 		actor.AddComponent<Animator> ().runtimeAnimatorController = controller;
 	}
 }
