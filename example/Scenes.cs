@@ -337,7 +337,9 @@ public static class Scenes
 			data.cameraSizes.Add (5f);
 		}
 		controller.AddComponent<IsoSorting> ();
-		controller.AddComponent<PESortingStrategy> ();
+		// The chapter of the rivers sorts its boxes with the river strategy.
+		if (name == PEValuesMapping.SCENENAME_CHAPTER_3) controller.AddComponent<PESortingStrategyRiver> ();
+		else controller.AddComponent<PESortingStrategy> ();
 		PELevelController level = controller.AddComponent<PELevelController> ();
 		level.levelData = data;
 
