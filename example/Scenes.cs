@@ -249,12 +249,13 @@ public static class Scenes
 			Animated (fore, "InitOn", "ArrivesUp", "ArrivesDown", "MoveUp", "MoveDown");
 			fore.AddComponent<PEGUIMenuForeGroundManager> ();
 			Animated (Make ("menu_plant_" + chapter, fore), "Grow", "In");
-			GameObject persephone = Make ("Persephone", fore);
-			RuntimeAnimatorController controller = new RuntimeAnimatorController ("Persephone");
-			controller.Bind ("InMenu", new AnimationClip ("persephone_in", 0.5f));
-			controller.Bind ("OutMenu", EventClip ("persephone_out", 0.5f, "EndAnimationOut"));
-			persephone.AddComponent<Animator> ().runtimeAnimatorController = controller;
-			persephone.AddComponent<PEGUIPersephone> ();
+			// The heroine's object: the menu looks it up by its component's name without "PEGUI".
+			GameObject heroine = Make (typeof (PEGUIPersephone).Name.Substring (5), fore);
+			RuntimeAnimatorController controller = new RuntimeAnimatorController ("heroine");
+			controller.Bind ("InMenu", new AnimationClip ("heroine_in", 0.5f));
+			controller.Bind ("OutMenu", EventClip ("heroine_out", 0.5f, "EndAnimationOut"));
+			heroine.AddComponent<Animator> ().runtimeAnimatorController = controller;
+			heroine.AddComponent<PEGUIPersephone> ();
 			Animated (Make ("AuraStele", fore), "InMenu", "OutMenu");
 			Animated (Make ("Anm_stele", fore), "InMenu", "OutMenu");
 			Button ("ButtonUp", fore, menu.PreparePreviousScreen);

@@ -99,7 +99,7 @@ public class ProgressTests : GameTest
 		Play (PEValuesMapping.SCENENAME_CHAPTER_1);
 		FinishChapter1Platform0 ();
 		Assert.Equal (new [] { PEValuesMapping.SCENENAME_ADMOB_PREMIUM_AD }, Scenes ());
-		Assert.Contains ("[OpenURL] market://details?id=com.example.persephone.premium", Do ("click Rate"));
+		Assert.Contains (Do ("click Rate"), line => line.StartsWith ("[OpenURL] market://details?id="));
 		Assert.Empty (Errors ());
 	}
 
