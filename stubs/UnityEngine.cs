@@ -64,8 +64,6 @@ namespace UnityEngine
 		public static T[] FindObjectsOfType<T> () where T : Object { return FindObjectsOfType (typeof (T)).Cast<T> ().ToArray (); }
 
 		public static T FindObjectOfType<T> () where T : Object { return FindObjectsOfType<T> ().FirstOrDefault (); }
-
-		public static Object FindObjectOfType (Type type) { return FindObjectsOfType (type).FirstOrDefault (); }
 	}
 
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
@@ -387,8 +385,6 @@ namespace UnityEngine
 	{
 		public static float time { get; internal set; }
 		public static float deltaTime { get; internal set; } = 0.02f;
-		public static float timeScale { get; set; } = 1f;
-		public static int frameCount { get; internal set; }
 	}
 
 	public enum LogType { Error, Assert, Warning, Log, Exception }
@@ -402,12 +398,6 @@ namespace UnityEngine
 		public static void LogError (object message) { Application.Report (LogType.Error, message); }
 
 		public static void LogException (Exception exception) { Application.Report (LogType.Exception, exception); }
-
-		public static void Log (object message, Object context) { Log (message); }
-
-		public static void LogWarning (object message, Object context) { LogWarning (message); }
-
-		public static void LogError (object message, Object context) { LogError (message); }
 	}
 
 	public static class Application
@@ -416,8 +406,6 @@ namespace UnityEngine
 
 		/// <summary>Every log line, as the player's console gets it; the host prints or records them.</summary>
 		public static event LogCallback logMessageReceived;
-
-		public static event Action quitting;
 
 		public static string persistentDataPath { get; set; } = System.IO.Path.Combine (System.IO.Path.GetTempPath (), "unity-stand-in");
 
@@ -434,7 +422,6 @@ namespace UnityEngine
 		public static void Quit ()
 		{
 			Debug.Log ("[Quit]");
-			quitting?.Invoke ();
 		}
 	}
 
@@ -442,13 +429,7 @@ namespace UnityEngine
 	{
 		public static Object Load (string path) { return PlayerLoop.Prefab (path); }
 
-		public static T Load<T> (string path) where T : Object { return PlayerLoop.Prefab (path) as T; }
-
-		public static Object Load (string path, Type type) { return PlayerLoop.Prefab (path); }
-
 		public static Object[] FindObjectsOfTypeAll (Type type) { return PlayerLoop.Find (type, true); }
-
-		public static T[] FindObjectsOfTypeAll<T> () where T : Object { return FindObjectsOfTypeAll (typeof (T)).Cast<T> ().ToArray (); }
 	}
 
 	/// <summary>
@@ -470,7 +451,7 @@ namespace UnityEngine
 
 		internal static Scene DontDestroyScene;
 
-		/// <summary>Per-frame work of stood-in components (animators, audio sources).</summary>
+		/// <summary>Per-frame work of stood-in components (animators).</summary>
 		internal interface IFrameListener { void Tick (); }
 
 		internal static void AddFrameListener (IFrameListener listener) { frameListeners.Add (listener); }
@@ -488,8 +469,6 @@ namespace UnityEngine
 			frameListeners.Clear ();
 			holdWake = 0;
 			Time.time = 0;
-			Time.frameCount = 0;
-			Time.timeScale = 1f;
 			SceneManager.ResetScenes ();
 			DontDestroyScene = SceneManager.CreateSceneData ("DontDestroyOnLoad", false);
 		}
@@ -497,7 +476,7 @@ namespace UnityEngine
 		/// <summary>Names a scene and what it holds: the builder creates its objects when the scene loads.</summary>
 		public static void RegisterScene (string name, Action builder) { sceneBuilders [name] = builder; }
 
-		public static bool HasScene (string name) { return sceneBuilders.ContainsKey (name); }
+		internal static bool HasScene (string name) { return sceneBuilders.ContainsKey (name); }
 
 		/// <summary>Builds a prefab that Resources.Load returns by path; it lives in no scene and never wakes.</summary>
 		public static GameObject RegisterPrefab (string path, Func<GameObject> build)
@@ -534,8 +513,7 @@ namespace UnityEngine
 		/// <summary>Runs one frame: pending scene work, Start, FixedUpdate, Update, coroutines, animators and audio, LateUpdate, then destroys.</summary>
 		public static void Frame ()
 		{
-			Time.frameCount++;
-			Time.time += Time.deltaTime * Time.timeScale;
+			Time.time += Time.deltaTime;
 			foreach (Action work in pendingSceneWork.ToArray ()) {
 				pendingSceneWork.Remove (work);
 				work ();

@@ -86,8 +86,6 @@ namespace UnityEngine
 		public static Quaternion identity { get { return new Quaternion (); } }
 
 		public static Quaternion Euler (float x, float y, float z) { return new Quaternion { euler = new Vector3 (x, y, z) }; }
-
-		public Vector3 eulerAngles { get { return euler; } }
 	}
 
 	public struct Color
