@@ -27,6 +27,9 @@ public static class Scenes
 		PEValuesMapping.SCENENAME_CINEMATIC_END1, PEValuesMapping.SCENENAME_CINEMATIC_END2
 	};
 
+	/// <summary>How many platforms each level scene has, from its layout.</summary>
+	static readonly Dictionary<string, int> platformCounts = new Dictionary<string, int> ();
+
 	/// <summary>The layout folder shipped beside the program.</summary>
 	public static string LayoutFolder = Path.Combine (AppContext.BaseDirectory, "layouts");
 
@@ -49,6 +52,7 @@ public static class Scenes
 			if (layoutOverrides == null || !layoutOverrides.TryGetValue (name, out text))
 				text = File.ReadAllText (Path.Combine (LayoutFolder, name + ".txt"));
 			List<string> platforms = Layout.ParseFile (text);
+			platformCounts [name] = platforms.Count;
 			List<string> platformScenes = new List<string> ();
 			for (int i = 0; i < platforms.Count; i++) {
 				string platformText = platforms [i];
@@ -264,8 +268,7 @@ public static class Scenes
 			if (chapter == 1) Button ("Cinematic", fore, () => menu.LoadCinematic (1));
 			GameObject levels = Make ("LevelsChapter" + chapter, screen);
 			Animated (Make ("LvlPillar", levels), "InitOn", "FirstArrival", "ArrivesUp", "ArrivesDown", "MoveUp", "MoveDown");
-			int count = Layout.ParseFile (File.ReadAllText (Path.Combine (LayoutFolder, chapterScenes [chapter - 1] + ".txt"))).Count;
-			for (int level = 1; level <= count; level++) {
+			for (int level = 1; level <= platformCounts [chapterScenes [chapter - 1]]; level++) {
 				int index = level;
 				Button ("Level" + level, levels, () => menu.LoadLevel (index));
 			}
