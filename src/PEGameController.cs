@@ -217,10 +217,11 @@ public class PEGameController : MonoBehaviour {
 		return finishedChapter;
 	}
 
+	// A finished chapter (1-based) opens its secret, secret level chapter - 1 (saved with it).
 	public void SetFinishedChapter (int chapter)
 	{
 		finishedChapter = chapter;
-		Save ();
+		SetChapterSecretState (chapter, chapter - 1, 2);
 	}
 
 	public bool IsFirstChapterDiscovered ()
@@ -318,9 +319,10 @@ public class PEGameController : MonoBehaviour {
 		return secretStates.TryGetValue ((chapter, secret), out state) ? state : 0;
 	}
 
+	// A state is never lowered: taking an open secret's way (1) leaves it open (2).
 	public void SetChapterSecretState (int chapter, int secret, int state)
 	{
-		secretStates [(chapter, secret)] = state;
+		secretStates [(chapter, secret)] = Mathf.Max (state, GetSecretState (chapter, secret));
 		Save ();
 	}
 

@@ -169,6 +169,24 @@ public class ProgressTests : GameTest
 	}
 
 	[Fact]
+	public void FinishingAChapterOpensItsSecretWallForGood ()
+	{
+		Play (PEValuesMapping.SCENENAME_CHAPTER_1, 0, 2);
+		Do ("swipe nord");
+		Do ("swipe west"); // the secret zone's door is shut
+		Assert.Equal (new Vector2 (1, 0), CellOf (Character));
+		foreach (string move in new [] { "nord", "nord", "nord", "nord", "nord" }) Do ("swipe " + move);
+		Assert.Equal (startMenu, Scenes ());
+
+		Play (PEValuesMapping.SCENENAME_CHAPTER_1, 0, 2);
+		Assert.False (Level.GetCurrentPlatformScene ().GetRootGameObjects ().Single (g => g.name == "SecretWall").activeSelf);
+		foreach (string move in new [] { "nord", "west", "west", "nord" }) Do ("swipe " + move);
+		Assert.Equal (new [] { PEValuesMapping.SCENENAME_SECRET, PEValuesMapping.SCENENAME_SECRET + "_platform0" }, Scenes ());
+		Assert.Equal (2, Game.GetSecretState (1, 0));
+		Assert.Empty (Errors ());
+	}
+
+	[Fact]
 	public void BossFightIsWonByCrossingTheFinalPoisonInFireForm ()
 	{
 		Game.SetBossAccessible (true);
