@@ -418,17 +418,17 @@ public static class Tiles
 
 	/// <summary>
 	/// The boss's final poison: crossed in fire form, it sets the flames "Element_Flam_end2" that
-	/// the controller finds by name; their clip ends calling EndTPOutNotification (PEEndTPOut),
-	/// back to the menu.
+	/// the controller finds by name; their clip ends calling GoToGoodEnd (PEGoToScene), to the
+	/// pre-end cinematic.
 	/// </summary>
 	static GameObject FinalPoison (int x, int floor, int z)
 	{
 		GameObject go = Plain<PEGroundTile> ("FinalPoison", PEValuesMapping.TAG_POISON_FINAL, x, floor, z, true);
 		GameObject flames = Pictured (Child (go, "Element_Flam_end2"), "flames_end");
-		AnimationClip clip = new AnimationClip ("Element_Flam_end2_startFlames", CLIP_LENGTH, new AnimationEvent { functionName = "EndTPOutNotification", time = CLIP_LENGTH });
+		AnimationClip clip = new AnimationClip ("Element_Flam_end2_startFlames", CLIP_LENGTH, new AnimationEvent { functionName = "GoToGoodEnd", time = CLIP_LENGTH });
 		RuntimeAnimatorController controller = new RuntimeAnimatorController (flames.name).Bind ("startFlames", clip);
 		flames.AddComponent<Animator> ().runtimeAnimatorController = controller;
-		flames.AddComponent<PEEndTPOut> ();
+		flames.AddComponent<PEGoToScene> ();
 		return go;
 	}
 

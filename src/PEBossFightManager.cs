@@ -3,7 +3,7 @@ using UnityEngine;
 
 /*
  * Lives on the BossFightManager object of the boss scene, and being there turns the boss-fight mode
- * on. The PERandomKillTile tiles register here; on every turn the tiles of the current platform
+ * on (and off when the scene is left). The PERandomKillTile tiles register here; on every turn the tiles of the current platform
  * count the turn, some random tiles are warned, and the pattern tiles are warned wave by wave
  * (their pattern position is their wave).
  * */
@@ -26,9 +26,19 @@ public class PEBossFightManager : MonoBehaviour {
 	private int patternWave = 0;
 	private int pattern2Wave = 0;
 
+	private PEGameController gameController;
+
 	private void Awake () {
 		// notify the game controller, before the level controller looks for this manager
-		PEGameController.GetInstance ().SetBossFightModeOn ();
+		gameController = PEGameController.GetInstance ();
+		gameController.SetBossFightModeOn ();
+	}
+
+	// Leaving the boss scene (back to the menu or to an ending) ends the mode
+	private void OnDestroy () {
+		if (gameController != null) {
+			gameController.SetBossFightModeOff ();
+		}
 	}
 
 	public void RegisterAsRandomKill (GameObject tile) {

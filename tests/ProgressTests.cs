@@ -187,7 +187,7 @@ public class ProgressTests : GameTest
 	}
 
 	[Fact]
-	public void BossFightIsWonByCrossingTheFinalPoisonInFireForm ()
+	public void BossFightIsWonByCrossingTheFinalPoisonInFireFormForTheGoodEnd ()
 	{
 		Game.SetBossAccessible (true);
 		Play (PEValuesMapping.SCENENAME_BOSS, 4, 0);
@@ -199,9 +199,19 @@ public class ProgressTests : GameTest
 		// Next to the fire artefact the character takes its form; the final poison kills any other.
 		foreach (string move in new [] { "nord", "nord", "nord" }) Do ("swipe " + move);
 		Do ("wait 2");
+		// The good end: the pre-end cinematic, end cinematic 2, then the start menu.
+		Assert.Equal (new [] { PEValuesMapping.SCENENAME_PREENDCINEMATIC, PEValuesMapping.SCENENAME_PREENDCINEMATIC + "_content" }, Scenes ());
+		Do ("wait 4");
+		Assert.Equal (PEValuesMapping.SCENENAME_CINEMATIC_END2, Scenes () [0]);
+		Do ("wait 4");
 		Assert.Equal (startMenu, Scenes ());
 		Assert.True (Game.IsBossLevelFinished ());
+		Assert.Contains (PEValuesMapping.SAVE_BOSS_BEATEN + "=True", File.ReadAllLines (Path.Combine (dataFolder, PEValuesMapping.SAVE_FILE_NAME)));
 		Assert.False (Game.IsBossFightModeOn ());
+		Do ("click MainMenu/ForeGround/ButtonDown");
+		Do ("click LevelsChapter1/Level1");
+		Do ("swipe nord");
+		Assert.Equal (new Vector2 (1, 0), CellOf (Character));
 		Assert.Empty (Errors ());
 	}
 }
