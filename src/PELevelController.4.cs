@@ -1184,6 +1184,7 @@ public partial class PELevelController : MonoBehaviour
 								else if (((PEMainCharacter) elementThatWillBumpIt.GetElementActions()).GetCurrentArefact() == PEValuesMapping.ARTEFACT_STONE)
 								{
 									//tu sait marcher sur l'eau
+									elementBelow.isDeadlyToWalkOn = false;
 								}
 							}
 							//Dans le cas d'eau ou original ou lave, la caisse fait une animation pour tomber puis s'efface, rien derriere pour le moment on verra si on veux qu'elle disparrasse
@@ -1213,6 +1214,7 @@ public partial class PELevelController : MonoBehaviour
 								else if (((PEMainCharacter) elementThatWillBumpIt.GetElementActions()).GetCurrentArefact() == PEValuesMapping.ARTEFACT_STONE)
 								{
 									//tu sait marcher sur la lave
+									elementBelow.isDeadlyToWalkOn = false;
 								}
 								
 								//One time cond in water override
@@ -1288,6 +1290,7 @@ public partial class PELevelController : MonoBehaviour
 									else if (((PEMainCharacter) elementThatWillBumpIt.GetElementActions()).GetCurrentArefact() == PEValuesMapping.ARTEFACT_STONE)
 									{
 										//tu sait marcher sur l'eau
+										elementBelow.isDeadlyToWalkOn = false;
 									}
 								}
 								// soit de la lave
@@ -1317,6 +1320,7 @@ public partial class PELevelController : MonoBehaviour
 									else if (((PEMainCharacter) elementThatWillBumpIt.GetElementActions()).GetCurrentArefact() == PEValuesMapping.ARTEFACT_STONE)
 									{
 										//tu sait marcher sur la lave
+										elementBelow.isDeadlyToWalkOn = false;
 									}
 								}
 								// --------------------- END -------------------------

@@ -98,6 +98,21 @@ public class RuleTests : LevelTest
 		Assert.Empty (Errors ());
 	}
 
+	/// <summary>A stone corpse pushed into water or lava makes that tile safe: the next hero walks over it.</summary>
+	[Theory, InlineData ("Q"), InlineData ("L")]
+	public void AStoneCorpsePushedIntoWaterOrLavaIsAWayOver (string ground)
+	{
+		// The arrow shoots every 4 turns: it kills the stone hero on turn 4, not the next one pushing on turn 6.
+		PlayLayout (".  Gs  .   .  .\nS  G   G   " + ground + "  G\n.  G   GA  .  .\narrow 2,2 est 4");
+		GameObject first = Character;
+		Swipes ("nord", "west", "est", "nord");
+		Assert.NotEqual (first, Character);
+		Swipes ("nord", "nord", "nord", "nord");
+		Assert.Equal (Cell (3, 1), CellOf (first));
+		Assert.Equal (Cell (4, 1), CellOf (Character));
+		Assert.Empty (Errors ());
+	}
+
 	/// <summary>A plate closes its open bridge or door while pressed, dropping or breaking the box on it, and opens it again once left.</summary>
 	[Theory, InlineData ("J"), InlineData ("GD")]
 	public void APressedPlateClosesItsBridgeOrDoorOnABoxAndReleasedOpensIt (string tile)
