@@ -39,7 +39,8 @@ using UnityEngine;
 ///   flow DIR | flow X,Z DIR    river flow, for every river or for one river tile
 ///   arrow X,Z DIR [EVERY]      arrow trap shooting DIR every EVERY turns (1); arrow traces are
 ///                              laid from it along DIR over empty cells, boxes, barrels, movable
-///                              circuits and doors, up to the first other tile or the grid's edge
+///                              circuits, doors and bad roots (an arrow kills a root), up to the
+///                              first other tile or the grid's edge
 ///   boulder X,Z est|sud [EVERY [CELLS]]  boulder launcher direction, turns between boulders
 ///                              (1), cells a boulder rolls per turn (1)
 ///   secret X,Z N               secret in: leads to secret level N (platform N of the secrets)
@@ -57,7 +58,7 @@ public static class Layout
 	static readonly string[] keywords = { "link", "closed", "bridge", "tele", "flow", "arrow", "boulder", "secret", "back", "secretwall", "pattern", "enddoor", "afloat" };
 
 	/// <summary>Letters an arrow line passes over (besides empty floors).</summary>
-	const string ARROW_PASSES = "BOMDa";
+	const string ARROW_PASSES = "BOMDar";
 
 	/// <summary>
 	/// Splits a layout file into its platforms' texts, in order (lines "---" separate them); each
