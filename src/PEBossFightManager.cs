@@ -3,9 +3,9 @@ using UnityEngine;
 
 /*
  * Lives on the BossFightManager object of the boss scene, and being there turns the boss-fight mode
- * on (and off when the scene is left). The PERandomKillTile tiles register here; on every turn the tiles of the current platform
- * count the turn, some random tiles are warned, and the pattern tiles are warned wave by wave
- * (their pattern position is their wave).
+ * on (and off when the scene is left). The PERandomKillTile tiles register here; on every turn the
+ * tiles of the current platform count the turn, some random tiles are warned, and the pattern tiles
+ * are warned wave by wave (their pattern position is their wave).
  * */
 public class PEBossFightManager : MonoBehaviour {
 
