@@ -409,10 +409,10 @@ public static class Scenes
 	{
 		PECinematicScript director = Make (PEValuesMapping.CINEMATIC_DIRECTOR).AddComponent<PECinematicScript> ();
 		// The first cinematic leads into chapter 1 (the menu loaded it as the current chapter); the
-		// good end's pre-end cinematic into end cinematic 2, and that one to the start menu.
+		// good end's pre-end cinematic into end cinematic 2; both end cinematics to the start menu.
 		if (name == PEValuesMapping.SCENENAME_CINEMATIC_1) director.nextChapterName = PEValuesMapping.SCENENAME_CHAPTER_1;
 		if (name == PEValuesMapping.SCENENAME_PREENDCINEMATIC) director.nextChapterName = PEValuesMapping.SCENENAME_CINEMATIC_END2;
-		if (name == PEValuesMapping.SCENENAME_CINEMATIC_END2) director.nextChapterName = PEValuesMapping.SCENENAME_START;
+		if (name == PEValuesMapping.SCENENAME_CINEMATIC_END1 || name == PEValuesMapping.SCENENAME_CINEMATIC_END2) director.nextChapterName = PEValuesMapping.SCENENAME_START;
 		GameObject audio = Make ("CinematicAudio");
 		audio.AddComponent<PEAudioManager> ().cinematicWallOpen = Sound ("CinematicWallOpen", audio);
 		GameObject actor = Make ("CinematicActor");

@@ -17,6 +17,17 @@ public class ProgressTests : GameTest
 		Do ("wait 3");
 	}
 
+	/// <summary>The boss fight's first platform, crossed with the boss's random strikes the same each run.</summary>
+	void CrossBossPlatform0 ()
+	{
+		Game.SetBossAccessible (true);
+		Play (PEValuesMapping.SCENENAME_BOSS, 4, 0);
+		Random.InitState (1);
+		foreach (string move in new [] { "nord", "nord", "nord", "nord" }) Do ("swipe " + move);
+		Do ("wait 2");
+		Assert.Equal (PEValuesMapping.SCENENAME_BOSS + "_platform1", Level.GetCurrentPlatformScene ().name);
+	}
+
 	/// <summary>The save file read back by a new run of the game in the same data folder.</summary>
 	Host Restart ()
 	{
@@ -189,13 +200,8 @@ public class ProgressTests : GameTest
 	[Fact]
 	public void BossFightIsWonByCrossingTheFinalPoisonInFireFormForTheGoodEnd ()
 	{
-		Game.SetBossAccessible (true);
-		Play (PEValuesMapping.SCENENAME_BOSS, 4, 0);
+		CrossBossPlatform0 ();
 		Assert.True (Game.IsBossFightModeOn ());
-		Random.InitState (1); // the grounds that the boss strikes at random, the same each run
-		foreach (string move in new [] { "nord", "nord", "nord", "nord" }) Do ("swipe " + move);
-		Do ("wait 2");
-		Assert.Equal (PEValuesMapping.SCENENAME_BOSS + "_platform1", Level.GetCurrentPlatformScene ().name);
 		// Next to the fire artefact the character takes its form; the final poison kills any other.
 		foreach (string move in new [] { "nord", "nord", "nord" }) Do ("swipe " + move);
 		Do ("wait 2");
@@ -212,6 +218,19 @@ public class ProgressTests : GameTest
 		Do ("click LevelsChapter1/Level1");
 		Do ("swipe nord");
 		Assert.Equal (new Vector2 (1, 0), CellOf (Character));
+		Assert.Empty (Errors ());
+	}
+
+	[Fact]
+	public void BossEndDoorOnceItsSecretIsOpenLeadsThroughEndCinematic1ToTheStartMenu ()
+	{
+		Game.SetChapterSecretState (1, 0, 2);
+		CrossBossPlatform0 ();
+		foreach (string move in new [] { "nord", "west", "nord", "nord", "nord" }) Do ("swipe " + move);
+		Assert.Equal (PEValuesMapping.SCENENAME_CINEMATIC_END1, Scenes () [0]);
+		Do ("wait 4");
+		Assert.Equal (startMenu, Scenes ());
+		Assert.True (Game.IsBossLevelFinished ());
 		Assert.Empty (Errors ());
 	}
 }
