@@ -45,6 +45,7 @@ public partial class PELevelController : MonoBehaviour
 			// on recupere les element dans la porte qui on un tag different que porte
 			List<PEElementInfo> elementList =
 				GetInfosForCoordinate(NormalizeCoordinate(pusher) + moveDirection*multiplicator, true);
+			elementList.Remove(pusher);
 			
 			//pour le moment on supprime simplement les fleches on verra plus tard pour le reste
 			string[] tags = new string[] {PEValuesMapping.TAG_DOOR_TILE, PEValuesMapping.TAG_FX_ARROW};

@@ -73,6 +73,18 @@ public class RuleTests : LevelTest
 		Assert.Empty (Errors ());
 	}
 
+	/// <summary>A slide that ends in an open doorway stops in it; the wall behind refuses the next move.</summary>
+	[Fact]
+	public void AnIceSlideIntoAnOpenDoorwayStopsThere ()
+	{
+		PlayLayout ("S I I GD GW");
+		Do ("swipe nord");
+		Assert.Equal (Cell (3, 0), CellOf (Character));
+		Do ("swipe nord");
+		Assert.Equal (Cell (3, 0), CellOf (Character));
+		Assert.Empty (Errors ());
+	}
+
 	/// <summary>
 	/// The artefact taken decides what is left of a death in a spike hole or in water: a stone body
 	/// floats (a way over the water) but leaves the hole, a puppet body stays in the hole, a fire
