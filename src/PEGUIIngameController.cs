@@ -23,6 +23,7 @@ public class PEGUIIngameController : MonoBehaviour, IPEGUIMenuController
     //Jeu à la swipe
     public GameObject swipeGUI;
     private PEGUIArrowSwipeManager arrowSwipeManager;
+    private GameObject leanTouch;
 
     /// <summary>
     /// Set once BackToMenu runs so repeated presses do not register several quits.
@@ -82,12 +83,15 @@ public class PEGUIIngameController : MonoBehaviour, IPEGUIMenuController
             this.arrowSwipeManager = this.GetComponentInChildren<PEGUIArrowSwipeManager>();
         }
 
-        // Touch input is disabled with the in-game GUI; GameObject.Find cannot see an inactive
-        // object, so once hidden it is not found again here.
-        GameObject leanTouch = GameObject.Find("LeanTouch");
-        if (leanTouch != null)
+        // Touch input is disabled with the in-game GUI. The object is kept once found, since
+        // GameObject.Find cannot see it again while it is inactive.
+        if (this.leanTouch == null)
         {
-            leanTouch.SetActive(inGame);
+            this.leanTouch = GameObject.Find("LeanTouch");
+        }
+        if (this.leanTouch != null)
+        {
+            this.leanTouch.SetActive(inGame);
         }
     }
 

@@ -440,6 +440,10 @@ public abstract class PEGameElement : MonoBehaviour {
 				}
 
 				this.moveDuration = float.Parse (moveDura);
+				// A move still running is replaced by this one, so its action is done now.
+				if (this.moveInProgress) {
+					this.currentMove.Done ();
+				}
 				this.currentMove = action;
 				SetMoveDirection (moveDirection);
 				this.shavedDistance = shavedDistance;

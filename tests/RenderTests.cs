@@ -111,6 +111,26 @@ public class RenderTests : GameTest
 		Assert.Equal (new Vector2 (1, 0), CellOf (Character));
 		Do ("swipe nord");
 		Assert.Equal (new Vector2 (2, 0), CellOf (Character));
+		// Touch input goes with the in-game GUI and comes back with it.
+		Level.GetInGameGUIController ().SetGuiInGame (false);
+		Level.GetInGameGUIController ().SetGuiInGame (true);
+		Do ("swipe sud");
+		Assert.Equal (new Vector2 (1, 0), CellOf (Character));
+		Assert.Empty (Errors ());
+	}
+
+	[Fact]
+	public void AMoveStartedWhileAnotherRunsEndsTheFirst ()
+	{
+		Play (PEValuesMapping.SCENENAME_CHAPTER_1);
+		PERenderAction first = PEGameElement.GetStandardMoveAction (PEDirections.West, 0.3f, 0);
+		Box.AddRenderAction (first);
+		Box.AddRenderAction (PEGameElement.GetStandardMoveAction (PEDirections.Nord, 0.3f, 0));
+		Box.Render ();
+		PlayerLoop.Run (0.5f);
+		Assert.True (first.IsDone ());
+		Assert.True (Box.IsRenderDone ());
+		Assert.Equal (new Vector2 (3, 1), CellOf (Box.gameObject));
 		Assert.Empty (Errors ());
 	}
 }
