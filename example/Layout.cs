@@ -354,23 +354,15 @@ public static class Layout
 		return tiles == null ? null : tiles [at];
 	}
 
-	/// <summary>Decoration sprites that a platform left behind fades out, one a frame (see Scenery).</summary>
-	public const int SCENERY_SPRITES = 128;
-
 	/// <summary>
-	/// A platform's decoration: a root (cosmetic, out of the map) holding SCENERY_SPRITES sprites;
-	/// it also holds the platform's PEBadRootManager when the platform has bad roots.
-	/// The level controller changes platform on the frame where its 2 s camera glide has ended
-	/// and FadePlatform has just hidden a sprite of the platform left behind; once faded, that
-	/// hides one sprite a frame and returns 1 when none is left, which would stall the change
-	/// forever. Real platforms have hundreds of sprites; the decoration stands in for them.
+	/// A platform's decoration: a root (cosmetic, out of the map) that holds the platform's
+	/// PEBadRootManager when the platform has bad roots.
 	/// </summary>
 	static GameObject Scenery ()
 	{
 		GameObject go = new GameObject ("Scenery");
 		go.AddComponent<IsoTransform> ();
 		go.AddComponent<PEElementInfo> ().cosmeticOnly = true;
-		for (int i = 0; i < SCENERY_SPRITES; i++) Tiles.Child (go, "Decor").AddComponent<SpriteRenderer> ().sprite = new Sprite ("decor");
 		return go;
 	}
 }

@@ -325,10 +325,10 @@ public partial class PELevelController : MonoBehaviour
                 }
             }
 
-            // The move ends only on exact equality with the target. This holds once t reaches 1,
-            // because SmoothStep then returns the target value.
+            // The move ends once position and size reach the target, which they do when t reaches
+            // 1; the size is compared within float rounding, as the position is.
             if (cameras.GetComponent<IsoTransform>().Position == new Vector3(camerasOriginalPosition.x + camerasOffsets[cameraIndex].x, camerasOriginalPosition.y + camerasOffsets[cameraIndex].y + (offset * cameraIndex) + platformPositionOffsets[cameraIndex] * gameController.GetSnapDistances().y, camerasOriginalPosition.z + camerasOffsets[cameraIndex].z) &&
-                orthoSize == camerasSizes[cameraIndex])
+                Mathf.Approximately(orthoSize, camerasSizes[cameraIndex]))
             {
                 // Re-armed so the next move captures fresh start values.
                 camerasMoveFirstPass = true;
@@ -371,7 +371,7 @@ public partial class PELevelController : MonoBehaviour
 			return 0f;
 
 		float t = (Time.time - startTime) / duration;
-		float fadeValue = 1f;
+		float fadeValue = (fadeOut && t > 1) ? 0f : 1f;
 
 		// Every GameObject is scanned, not just roots, so child sprites get the colour set more
 		// than once per frame.
@@ -399,15 +399,14 @@ public partial class PELevelController : MonoBehaviour
 						{
 							if(fadeOut)
 							{
-								// On fade-out completion only the first sprite reached is
-								// deactivated before returning. Later frames go on to the
-								// remaining ones.
+								// On fade-out completion every sprite is deactivated and 0 is
+								// returned, on this frame and the later ones.
 								if(t > 1)
 								{
 									if(sprite.gameObject.activeSelf)
 										sprite.gameObject.SetActive(false);
 
-									return 0f;
+									continue;
 								}
 
 								fadeValue = Mathf.SmoothStep(1f, 0f, t);

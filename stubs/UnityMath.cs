@@ -129,6 +129,9 @@ namespace UnityEngine
 
 		public static int Max (int a, int b) { return a > b ? a : b; }
 
+		/// <summary>Equal within float rounding (a millionth of the larger value).</summary>
+		public static bool Approximately (float a, float b) { return Math.Abs (a - b) <= 1e-6f * Math.Max (Math.Abs (a), Math.Abs (b)); }
+
 	}
 
 	public static class Random

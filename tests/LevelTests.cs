@@ -248,8 +248,10 @@ public class LevelTests : LevelTest
 	{
 		string chapter = PEValuesMapping.SCENENAME_CHAPTER_1;
 		PlayLayout ("S G E\n---\nS GB G G\n---\nS G E");
+		Level.GetComponent<PELevelData> ().cameraSizes [1] = 1.1f;  // 5 + (1.1 - 5) is not 1.1 in floats
 		Swipes ("nord", "nord");
 		Do ("wait 3");
+		Assert.Equal (1.1f, Camera.main.orthographicSize, 5);
 		Assert.Equal (new [] { chapter, chapter + "_platform1", chapter + "_platform2" }, Scenes ());
 		Assert.Equal (chapter + "_platform1", Level.GetCurrentPlatformScene ().name);
 		Assert.Equal (1, Game.GetCurrentPlatform ());
