@@ -472,9 +472,8 @@ public partial class PELevelController : MonoBehaviour
                             foundB.MarkForDestruction(false);
                             ((PEBoulderElement)spawnElement.GetElementActions()).AddRenderAction(PEBoulderElement.GetAnimationActionDestroy(PEValuesMapping.PC_MOVE_ANIMATION_RENDER_ORDER));
                             spawnElement.MarkForDestruction(false);
-                            // This break leaves the whole loop, so no spawner after this one in
-                            // the map runs this resolve.
-                            break;
+                            // Only this spawner is done; the next ones in the map still run.
+                            continue;
                         }
                         // Things that are not obstacles on the spawn tile are ignored.
                         if (foundB.IsAnObstacle())
@@ -585,9 +584,8 @@ public partial class PELevelController : MonoBehaviour
                 }
                 else if (blockInfo.tag == PEValuesMapping.TAG_BOX_TILE)
                 {
-                    // The result from a box further down the chain replaces the current value
-                    // instead of adding to it.
-                    hadCorpesInLine = CascadeCheckRiverBox(blockInfo, flowDirection);
+                    // A stone corpse further down the chain blocks this box too.
+                    hadCorpesInLine |= CascadeCheckRiverBox(blockInfo, flowDirection);
                 }
             }
         }

@@ -60,7 +60,7 @@ public partial class PELevelController : MonoBehaviour
 										if (occupantOfNextRiverTile.tag == PEValuesMapping.TAG_CORPS && occupantOfNextRiverTile.GetComponent<PEMainCharacter> ().GetCurrentArefact () == PEValuesMapping.ARTEFACT_STONE) {
 											auxCheck = true;
 										} else if (occupantOfNextRiverTile.tag == PEValuesMapping.TAG_BOX_TILE) {
-											auxCheck = this.CascadeCheckRiverBox (occupantOfNextRiverTile, flowDirection);
+											auxCheck |= this.CascadeCheckRiverBox (occupantOfNextRiverTile, flowDirection);
 										}
 									}
 								}

@@ -143,4 +143,16 @@ public class RuleTests : LevelTest
 		Assert.Equal (Cell (2, 2), CellOf (Character));
 		Assert.Empty (Errors ());
 	}
+
+	/// <summary>A boulder that appears on another breaks with it, and the launchers after it in the map still launch.</summary>
+	[Fact]
+	public void ABoulderSpawnedOnAnotherBreaksBothAndTheNextLauncherStillLaunches ()
+	{
+		PlayLayout ("S G G G Gb\nG G G G Gb\nboulder 4,0 sud 1 0\nboulder 4,1 sud 1");
+		Do ("swipe nord");
+		Assert.Equal (new [] { Cell (2, 1), Cell (3, 0) }, Tagged (PEValuesMapping.TAG_BOLDER_ENEMIES).Select (CellOf).OrderBy (c => c.x));
+		Do ("swipe sud");
+		Assert.Equal (new [] { Cell (1, 1), Cell (2, 1) }, Tagged (PEValuesMapping.TAG_BOLDER_ENEMIES).Select (CellOf).OrderBy (c => c.x));
+		Assert.Empty (Errors ());
+	}
 }
