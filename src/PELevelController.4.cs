@@ -784,8 +784,7 @@ public partial class PELevelController : MonoBehaviour
 										PEDirections.Down
 										+ unifyedMoveIceHole * (PEValuesMapping.MOVE_UNITY_DIVISION - moveMultiplicatorIceHole)
 										, startObstacleMoveDelay+1));
-								// The void after an ice slide only marks the barrel for
-								// destruction. Its floor is not reset here.
+								elementThatWillBumpIt.SetSimulatedFloor(0);
 								elementThatWillBumpIt.MarkForDestruction(true);
 							}
 						}
@@ -1421,7 +1420,9 @@ public partial class PELevelController : MonoBehaviour
 								
 								//Changer le mouvement pour qu il se fasse vite
 								((PEMainCharacter) elementThatWillBumpIt.GetComponent<PEElementInfo>().GetElementActions())
-									.AddRenderAction(PEBoxElement.GetAnimationActionFall(startObstacleMoveDelay+1));
+									.AddRenderAction(PEMainCharacter.GetAnimationActionKillFall(startObstacleMoveDelay+1));
+								((PEMainCharacter) elementThatWillBumpIt.GetComponent<PEElementInfo>().GetElementActions())
+									.AddRenderAction(PEMainCharacter.GetActivationActionKillFall());
 								//on triche en mode rapide
 								((PEMainCharacter) elementThatWillBumpIt.GetComponent<PEElementInfo>().GetElementActions())
 									.AddRenderAction(PEGameElement.GetInstantMoveAction(

@@ -200,7 +200,7 @@ public partial class PELevelController : MonoBehaviour {
                                                 // safe river, the body is left in place.
                                                 RemoveCorpsFromLine(nextElement, true);
                                             } 
-                                            else if (lowerElement.gameObject.tag == PEValuesMapping.TAG_STILL_WATER_TILE)
+                                            else if (lowerElement.gameObject.tag == PEValuesMapping.TAG_STILL_WATER_TILE || lowerElement.gameObject.tag == PEValuesMapping.TAG_LAVA)
                                             {
                                                 ((PEMainCharacter)nextElement.GetElementActions()).AddRenderAction(PEMainCharacter.GetAnimationActionKillDrowning(characterMoveOrder + 3));
                                                 ((PEMainCharacter)nextElement.GetElementActions()).AddRenderAction(PEMainCharacter.GetActivationActionKillStillWater());

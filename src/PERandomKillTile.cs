@@ -95,12 +95,14 @@ public class PERandomKillTile : PEGameElement
 
     /// <summary>
     /// Called once per turn. With waitFor 3: turn 2 plays the second telegraph, turn 3 kills and
-    /// resets to idle; the tile stays deadly until the next idle turn clears it.
+    /// resets to idle; the tile stays deadly until the next turn clears it.
     /// </summary>
     public void NotifyCalculate()
     {
         if (waitingTurn != -1)
         {
+            // Warned again right after a kill: the kill is over.
+            deadly = false;
             waitedTurn++;
 
             if (waitedTurn >= waitingTurn)
@@ -115,7 +117,7 @@ public class PERandomKillTile : PEGameElement
 
                 AddRenderAction(GeKillAnimation(1));
                 // Resetting here makes the next call take the idle branch, which clears deadly one
-                // turn later.
+                // turn later, unless the tile is warned again before it.
                 waitedTurn = 0;
                 waitingTurn = -1;
                 deadly = true;

@@ -165,7 +165,11 @@ using UnityEngine.Analytics;
 							}
 							peCharacter.AddRenderAction (PEMainCharacter.GetAnimationActionKillFall (characterMoveOrder + 1));
 							peCharacter.AddRenderAction (PEMainCharacter.GetActivationActionKillFall ());
-							peCharacter.AddRenderAction (PEGameElement.GetInstantMoveAction (PEDirections.Down + divMove * (10 - shiftFactor), characterMoveOrder + 1));
+							if (makeMove) {
+								peCharacter.AddRenderAction (PEGameElement.GetInstantMoveAction (PEDirections.Down + divMove * (10 - shiftFactor), characterMoveOrder + 1));
+							} else {
+								peCharacter.AddRenderAction (PEGameElement.GetInstantMoveAction (PEDirections.Down, characterMoveOrder + 1));
+							}
 							character.GetComponent<PEElementInfo> ().SetSimulatedFloor (0);
 							if (character == currentPlayableCharacter) {
 								KillCurrentCharacter ();
@@ -181,7 +185,11 @@ using UnityEngine.Analytics;
 							} 
 							peCharacter.AddRenderAction (PEMainCharacter.GetAnimationActionKillDrowning (characterMoveOrder + 1));
 							peCharacter.AddRenderAction (PEMainCharacter.GetActivationActionKillStillWater ());
-							peCharacter.AddRenderAction (PEGameElement.GetInstantMoveAction (PEDirections.Down + divMove * (10 - shiftFactor), characterMoveOrder + 1));
+							if (makeMove) {
+								peCharacter.AddRenderAction (PEGameElement.GetInstantMoveAction (PEDirections.Down + divMove * (10 - shiftFactor), characterMoveOrder + 1));
+							} else {
+								peCharacter.AddRenderAction (PEGameElement.GetInstantMoveAction (PEDirections.Down, characterMoveOrder + 1));
+							}
 							character.GetComponent<PEElementInfo> ().SetSimulatedFloor (0);
 							if (peCharacter.GetCurrentArefact () == PEValuesMapping.ARTEFACT_NONE){
 								RemoveCorpsFromLine (character.GetComponent<PEElementInfo> (), true);
@@ -209,7 +217,11 @@ using UnityEngine.Analytics;
 							} 
 							peCharacter.AddRenderAction (PEMainCharacter.GetAnimationActionKillDrowning (characterMoveOrder + 1));
 							peCharacter.AddRenderAction (PEMainCharacter.GetActivationActionKillStillWater ());
-							peCharacter.AddRenderAction (PEGameElement.GetInstantMoveAction (PEDirections.Down + divMove * (10 - shiftFactor), characterMoveOrder + 1));
+							if (makeMove) {
+								peCharacter.AddRenderAction (PEGameElement.GetInstantMoveAction (PEDirections.Down + divMove * (10 - shiftFactor), characterMoveOrder + 1));
+							} else {
+								peCharacter.AddRenderAction (PEGameElement.GetInstantMoveAction (PEDirections.Down, characterMoveOrder + 1));
+							}
 							character.GetComponent<PEElementInfo> ().SetSimulatedFloor (0);
 							if (peCharacter.GetCurrentArefact () == PEValuesMapping.ARTEFACT_NONE){
 								RemoveCorpsFromLine (character.GetComponent<PEElementInfo> (), true);
