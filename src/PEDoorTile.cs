@@ -31,8 +31,8 @@ public class PEDoorTile : PEGameElement
 	 *  return true if the door is open or false if it is closed
 	 */
     public bool IsOpen() {
-		// Only the inspector value or a subclass sets this; CloseNow and the animation actions
-		// leave it unchanged.
+		// The inspector value, CloseNow, a subclass or the level controller sets this; the
+		// animation actions leave it unchanged.
 		return open;
 	}
 
@@ -41,6 +41,7 @@ public class PEDoorTile : PEGameElement
         gameObject.GetComponent<Animator>().SetTrigger("close");
         // Sets the obstacle flag right away instead of through a queued action.
         gameObject.GetComponent<PEElementInfo>().isAnObstacle = true;
+        open = false;
     }
 
 	public static PERenderAction GetOpenAnimationAction(int order){

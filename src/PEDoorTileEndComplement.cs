@@ -23,7 +23,7 @@ public class PEDoorTileEndComplement : PEDoorTile
         if (PEGameController.GetInstance().IsBossFightModeOn() && PEGameController.GetInstance().GetSecretLevelState(linkedToSecretLevel)!=2) {
             gameObject.GetComponent<Animator>().SetTrigger("close");
             gameObject.GetComponent<PEElementInfo>().isAnObstacle = true;
-            // Unlike the base CloseNow, this also clears open.
+            // As the base CloseNow, this also clears open.
             open = false;
         }
 

@@ -46,7 +46,8 @@ public class PEElementAudioProxy : MonoBehaviour
     /// </summary>
     public void StopAllAudio()
     {
-        // Unlike PlayClip, this assumes a supervisor was found.
+        // As in PlayClip, requests are dropped silently when no supervisor was found.
+        if(supervisorAudio!=null)
         supervisorAudio.StopAllAudio();
     }
 }

@@ -44,10 +44,10 @@ public class PEFadingScreenGUI : MonoBehaviour
 			this.BackToBlackScreen ();
 		}
 
-		// fadeOut is not cleared here, so calling FadIn during a fade-out leaves both flags set,
-		// and the fade-in branch wins in Update.
+		// A fade-out still running is given up for this fade-in.
 		this.startTime = Time.time;
 		this.fadeIn = true;
+		this.fadeOut = false;
 	}
 
 	// Call this function to change the sceen with a fading effect (black screen)

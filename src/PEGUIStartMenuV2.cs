@@ -449,6 +449,7 @@ public class PEGUIStartMenuV2 : MonoBehaviour
         if (rootSlider.minValue == newValue)
         {
             masterMixer.SetFloat(PEValuesMapping.AUDIOMIXER_PARAMETER_SFXVOLUME, -80);
+            avoidSFXPlay = false;
         }
         else
         {

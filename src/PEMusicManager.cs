@@ -199,6 +199,8 @@ public class PEMusicManager : MonoBehaviour
 			return;
 		
 		currentlyPlaying = sceneName;
+		// A stop still fading (after a cutscene) must not stop the music asked for now.
+		stoppingMusic = false;
 
         if(sceneName == PEValuesMapping.SCENENAME_START)
         {			
