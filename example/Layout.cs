@@ -152,7 +152,6 @@ public static class Layout
 		}
 		if (tiles == null) return;
 
-		GameObject scenery = Scenery ();
 		PEBadRootManager roots = null;
 		foreach (KeyValuePair<(int x, int floor, int z), GameObject> tile in tiles) {
 			PERiverTile river = tile.Value.GetComponent<PERiverTile> ();
@@ -168,7 +167,7 @@ public static class Layout
 
 			PEBadRoot root = tile.Value.GetComponent<PEBadRoot> ();
 			if (root != null) {
-				if (roots == null) roots = scenery.AddComponent<PEBadRootManager> ();
+				if (roots == null) roots = Scenery ().AddComponent<PEBadRootManager> ();
 				root.rootsManager = roots;
 			}
 		}
@@ -355,8 +354,8 @@ public static class Layout
 	}
 
 	/// <summary>
-	/// A platform's decoration: a root (cosmetic, out of the map) that holds the platform's
-	/// PEBadRootManager when the platform has bad roots.
+	/// A root object (cosmetic, out of the map) made for a platform with bad roots, to hold its
+	/// PEBadRootManager.
 	/// </summary>
 	static GameObject Scenery ()
 	{
