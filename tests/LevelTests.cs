@@ -28,7 +28,7 @@ public abstract class LevelTest : GameTest
 	}
 }
 
-/// <summary>The level mechanics, one job a test, played from small layouts as the example plays them.</summary>
+/// <summary>The level mechanics, one mechanic a test, played from small layouts as the example plays them.</summary>
 public class LevelTests : LevelTest
 {
 	[Fact]

@@ -131,7 +131,7 @@ public class ProgressTests : GameTest
 		Assert.Empty (Errors ());
 	}
 
-	// Also the test of issue 7's BackToMenu slip: without its fade in, the start menu never loads.
+	// Without BackToMenu's fade in, the start menu never loads.
 	[Fact]
 	public void MenuButtonLeavesTheLevelForItsChapterScreen ()
 	{

@@ -4,11 +4,11 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The plain slips of issue 7, one rule each. Each level scene holds the layout of one slip; a
+/// Level rules in corner cases, one rule each. Each level scene holds the layout of one case; a
 /// test that must see a turn's queued actions calls Level.Calculate itself and looks before the
 /// frames run them.
 /// </summary>
-public class SlipTests : GameTest
+public class EdgeCaseRuleTests : GameTest
 {
 	static readonly Dictionary<string, string> layouts = new Dictionary<string, string> {
 		// A box floating on a river that flows Nord, water downstream.
@@ -52,14 +52,14 @@ pattern 2,2 0
 " },
 	};
 
-	public SlipTests () : base (layouts) { }
+	public EdgeCaseRuleTests () : base (layouts) { }
 
 	static bool QueuedFall (GameObject character)
 	{
 		return character.GetComponent<PEMainCharacter> ().GetCurrentActions ().Any (a => a.GetActionParameters () != null && a.GetActionParameters ().Contains ("killId=fall"));
 	}
 
-	// Slip 1: the box's wait for the hero's walk start is skipped while there is none yet.
+	// The box's wait for the hero's walk start is skipped while there is none yet.
 	[Fact]
 	public void ARiverBoxFlowsOnTheLevelsFirstTurn ()
 	{
@@ -70,7 +70,6 @@ pattern 2,2 0
 		Assert.Equal (new Vector2 (1, 1), CellOf (box));
 	}
 
-	// Slip 2.
 	[Fact]
 	public void ABoulderPushingAStoneCorpseOffTheEdgeDropsTheCorpseNotTheHero ()
 	{
@@ -88,7 +87,6 @@ pattern 2,2 0
 		Assert.Equal (PEValuesMapping.TAG_CHARACTER, Character.tag);
 	}
 
-	// Slip 3.
 	[Fact]
 	public void AMovableCircuitSlidingIntoASpikeHoleMakesTheHoleSafe ()
 	{
@@ -100,7 +98,6 @@ pattern 2,2 0
 		Assert.Empty (Tagged (PEValuesMapping.TAG_CORPS));
 	}
 
-	// Slip 4.
 	[Fact]
 	public void APuppetCorpseReachingTheFarTeleporterKeepsEachActionOnce ()
 	{
@@ -117,8 +114,8 @@ pattern 2,2 0
 		Assert.Equal (new Vector2 (3, 2), CellOf (Character));
 	}
 
-	// Slip 5, the kill: only the hero's own death kills the hero. (The other half, the spike-hole
-	// lookup, differs only for a fire corpse, and only puppet corpses walk.)
+	// Only the hero's own death kills the hero. (The spike-hole lookup beside it differs only for a
+	// fire corpse, and only puppet corpses walk.)
 	[Fact]
 	public void APuppetCorpseOnADeadlyBossGroundDoesNotKillTheHero ()
 	{
@@ -132,7 +129,6 @@ pattern 2,2 0
 		Assert.Equal (new Vector2 (1, 1), CellOf (Character));
 	}
 
-	// Slip 6.
 	[Fact]
 	public void SlidingOnIceOntoAClosedBridgeOverVoidQueuesOneMove ()
 	{
