@@ -20,7 +20,7 @@ public class PEComeBackFromSecretPointTile : PEGameElement {
 			string trigger=PERenderAction.GetParameterValue( PEValuesMapping.PARAMETER_TRIGGER,action.GetActionParameters());
 			if(trigger!=null){
 				// Takes the first Animator found on this object or its children.
-				Animator animator=gameObject.GetComponentInChildren<Animator>() as Animator;
+				Animator animator=gameObject.GetComponentInChildren<Animator>();
 				if(animator!=null){
 					animator.SetTrigger(trigger);
 				}else{

@@ -60,7 +60,7 @@ public class PEDoorTile : PEGameElement
 		if (action.GetActionType() == PERenderAction.actionType.Animation){
 			string animationTrigger=PERenderAction.GetParameterValue(PEValuesMapping.PARAMETER_TRIGGER,action.GetActionParameters());
 			if(animationTrigger!=null){
-				Animator animator=gameObject.GetComponentInChildren<Animator>() as Animator;
+				Animator animator=gameObject.GetComponentInChildren<Animator>();
 				// No null check; a door without an Animator throws here.
 				animator.SetTrigger(animationTrigger);
 				action.Done();

@@ -21,7 +21,7 @@ public class PEEndPointTile : PEGameElement {
 			string trigger=PERenderAction.GetParameterValue( PEValuesMapping.PARAMETER_TRIGGER,action.GetActionParameters());
 			if(trigger!=null){
 				// The upper element only gets the trigger when an animator was found here.
-				Animator endPoint=gameObject.GetComponentInChildren<Animator>() as Animator;
+				Animator endPoint=gameObject.GetComponentInChildren<Animator>();
 				if(endPoint!=null){
 					endPoint.SetTrigger(trigger);
 					if(upperElement!=null){

@@ -40,7 +40,7 @@ public class PEEnnemyDeadlyPlantTile : PEGameElement {
 		if (action.GetActionType()==PERenderAction.actionType.Animation) {
 			string trigger=PERenderAction.GetParameterValue( PEValuesMapping.PARAMETER_TRIGGER,action.GetActionParameters());
 			if(trigger!=null){
-                Animator a=gameObject.GetComponent<Animator>() as Animator;
+                Animator a=gameObject.GetComponent<Animator>();
                 // The plant animator gets every trigger, kicks included.
                 a.SetTrigger(trigger);
 

@@ -27,7 +27,7 @@ public class PEGUIArrowSwipeManager : MonoBehaviour
 	{
 		// Only the width ratio is worked out and used for both axes; e.g. width 1280 gives 1.5, so
 		// (100,200) becomes (150,300).
-		resRatio = (float)PEValuesMapping.REFERENCE_RESOLUTION_WIDTH / (float)Screen.width;
+		resRatio = PEValuesMapping.REFERENCE_RESOLUTION_WIDTH / (float)Screen.width;
 	}
 
 	// This code is executed when a finger is lifted on the view that contains this class
@@ -59,7 +59,7 @@ public class PEGUIArrowSwipeManager : MonoBehaviour
 		// Apply transformation and conserve base arrow orientation (parrallele with x axis).
 		Quaternion newRotation = Quaternion.Euler (yRotation, zRotation, 0.0f);
 
-		GameObject tmpArrow = Object.Instantiate (arrow, start, newRotation) as GameObject;
+		GameObject tmpArrow = Object.Instantiate (arrow, start, newRotation);
 		// With worldPositionStays false, the scaled start is used as a local position under this
 		// object, not as a world position.
 		tmpArrow.transform.SetParent (this.transform, false);

@@ -132,12 +132,11 @@ public partial class PELevelController : MonoBehaviour
 	{
 		foreach (PEElementInfo info in list)
 		{
-			PEElementInfo currentInfo = info;
 			bool shouldReturn = true;
 
 			foreach (string tag in tags)
 			{
-				if (currentInfo.tag == tag)
+				if (info.tag == tag)
 				{
 					shouldReturn = false;
 					break;
@@ -145,7 +144,7 @@ public partial class PELevelController : MonoBehaviour
 			}
 
 			if (shouldReturn)
-				return currentInfo;
+				return info;
 		}
 
 		return null;
@@ -448,9 +447,7 @@ public partial class PELevelController : MonoBehaviour
 
 
         Vector3 distanceVector = coordCenter - coordCandidat;
-        Vector3 distanceVectorNormalize = Vector3.Normalize(distanceVector);
-
-        return distanceVectorNormalize;
+        return Vector3.Normalize(distanceVector);
     }
 
 	private bool LEThanCharacterMoveRA(PERenderAction renderAction)

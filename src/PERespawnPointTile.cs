@@ -12,8 +12,7 @@ public class PERespawnPointTile : PESpawnerTile
     private Animator checkPoint;
     public override void Initialize()
     {
-        // ~0 is -1, all bits set.
-        SetSpawningFrequency(~0);
+        SetSpawningFrequency(-1);
         SetSpawn(PEValuesMapping.RES_PLAYABLE_CHARACTER);
         SetSpawnDirection(PEDirections.None);
         PEGameController.GetInstance().GetCurrentLevelController().AddRespawnPoint(gameObject.GetComponent<PEElementInfo>());

@@ -58,7 +58,7 @@ public class PESpawnerTile : PEGameElement
 	public GameObject GetSpawnInstance ()
 	{
 		// Returns an instance of the spawn directive
-		return Object.Instantiate (model) as GameObject;
+		return Object.Instantiate (model);
 	}
 
 	public int GetSpawnFrequency ()
