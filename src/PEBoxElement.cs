@@ -99,7 +99,7 @@ public class PEBoxElement : PEGameElement {
     }
 
     /// <summary>
-    /// Can only be set, never cleared, in the shown code.
+    /// Can only be set, never cleared.
     /// </summary>
     public void SetInRiver(){
         inRiver = true;

@@ -114,7 +114,7 @@ public class PEFireCircuitGroundTile : PEGameElement
 
     public void SetBurned()
     {
-        // Burning is one-way in the shown code.
+        // Burning is one-way: nothing clears it.
         isBurned = true;
     }
 

@@ -21,7 +21,7 @@ public class PEGroundBreakTile : PEGameElement
 	}
 
 	/// <summary>
-	/// This is one-way: nothing shown here clears the flag again.
+	/// This is one-way: nothing clears the flag again.
 	/// </summary>
 	public void SetBreaked()
 	{
