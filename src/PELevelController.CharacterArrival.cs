@@ -57,7 +57,7 @@ public partial class PELevelController : MonoBehaviour {
 						KillCurrentCharacter ();
 					}
 					// RIght the corpss needs to go to the spots layer, as corpses get killed if not there.
-					RemoveCorpsFromLine (((PEMainCharacter)peCharacter).GetComponent<PEElementInfo> (), true);
+					RemoveCorpsFromLine (peCharacter.GetComponent<PEElementInfo> (), true);
 					continueMove = false;
 				}
 			}
@@ -234,8 +234,8 @@ public partial class PELevelController : MonoBehaviour {
 							// Do normal check with the corps over the water but above it will die, after moving to the location
 							RemoveCorpsFromLine (character.GetComponent<PEElementInfo> (), true);
 						}
-						((PELavaTile)belowElement.GetComponentInChildren<PELavaTile> ()).AddRenderAction (PEGameElement.GetStandarddWaitForAction (currentCharacterMove, 0));
-						((PELavaTile)belowElement.GetComponentInChildren<PELavaTile> ()).AddRenderAction (PELavaTile.GetAnimationSmokeFire (1));
+						belowElement.GetComponentInChildren<PELavaTile> ().AddRenderAction (PEGameElement.GetStandarddWaitForAction (currentCharacterMove, 0));
+						belowElement.GetComponentInChildren<PELavaTile> ().AddRenderAction (PELavaTile.GetAnimationSmokeFire (1));
 						if (character == currentPlayableCharacter) {
 							KillCurrentCharacter ();
 						}
@@ -424,14 +424,13 @@ public partial class PELevelController : MonoBehaviour {
 							if (elementAboveTeleporter.tag == PEValuesMapping.TAG_CORPS && ((PEMainCharacter)elementAboveTeleporter.GetComponent<PEElementInfo> ().GetElementActions ()).GetCurrentArefact () == PEValuesMapping.ARTEFACT_PUPPET) {
 								// If puppet then just let the puppet die because the char will die
 								PEMainCharacter puppetCharacter = (PEMainCharacter)elementAboveTeleporter.GetComponent<PEElementInfo> ().GetElementActions ();
-								Predicate<PERenderAction> greaterThanMove = LEThanCharacterMoveRA;
-								List<PERenderAction> puppetActions = puppetCharacter.GetCurrentActions ().FindAll (greaterThanMove);
+								List<PERenderAction> puppetActions = puppetCharacter.GetCurrentActions ().FindAll (LEThanCharacterMoveRA);
 								puppetCharacter.RemoveAllRenderAction ();
 								puppetActions.Add (PEMainCharacter.GetActivationActionKillFall ());
 								puppetActions.Add (PEMainCharacter.GetAnimationCorpsVanish (characterMoveOrder + 1));
 								puppetCharacter.AddRenderActions (puppetActions);
 								elementAboveTeleporter.GetComponent<PEElementInfo> ().MarkForDestruction (true);
-								RemoveCorpsFromLine (((PEMainCharacter)puppetCharacter).GetComponent<PEElementInfo> (), true);
+								RemoveCorpsFromLine (puppetCharacter.GetComponent<PEElementInfo> (), true);
 							} else {
 								((PEGameElement)elementAboveTeleporter.GetElementActions ()).AddRenderAction (PEGameElement.GetStandarddWaitForAction (currentCharacterMove, 0));
 								((PEGameElement)elementAboveTeleporter.GetElementActions ()).AddRenderAction (PEGameElement.GetInstantMoveAction (movement * -1, 1));
@@ -449,8 +448,8 @@ public partial class PELevelController : MonoBehaviour {
 					}
 				}
 			} else if (belowElement.tag == PEValuesMapping.TAG_ICE_GROUND && makeMove) {
-				int nFour = 1;
-				PEElementInfo endElement = ReturnIceEndSlide(characterMoveDirection, belowElement, ref nFour);
+				int stepsThroughIceGround = 1;
+				PEElementInfo endElement = ReturnIceEndSlide(characterMoveDirection, belowElement, ref stepsThroughIceGround);
 				if (endElement != null) {
 					// now check if char has run against an obstacle
 					PEElementInfo aboveStopElement = GetAboveElement (endElement, false, false, PEValuesMapping.TAG_FX_ARROW, false);
@@ -469,22 +468,22 @@ public partial class PELevelController : MonoBehaviour {
 						wallOnNext = !couldMove;
 					}
 					if (!endElement.CanWalkOn () || wallOnNext) {
-						nFour--;
+						stepsThroughIceGround--;
 					}
 					// Animate all the stuff
-					currentCharacterMove = PEGameElement.GetStandardMoveAction (characterMoveDirection*(nFour+1), gameController.GetUnifiedSpeed (), characterMoveOrder);
+					currentCharacterMove = PEGameElement.GetStandardMoveAction (characterMoveDirection*(stepsThroughIceGround+1), gameController.GetUnifiedSpeed (), characterMoveOrder);
 					peCharacter.AddRenderAction (currentCharacterMove);
 					peCharacter.AddRenderAction (PEMainCharacter.GetAnimationSlide (characterMoveOrder));
-					character.GetComponent<PEElementInfo> ().SetCurrentMove (characterMoveDirection * (nFour + 1));
-					character.GetComponent<PEElementInfo> ().SetSimulatedLoaction (NormalizeCoordinate (character.GetComponent<PEElementInfo> (), false) + (characterMoveDirection * (nFour + 1)));
-					CascadeObstacleMove (character.GetComponent<PEElementInfo> (), characterMoveDirection, nFour + 1, 0.02f);
-					continueMove = CheckAndApplyCharacterArrivalGround (character, characterMoveDirection * (nFour + 1), false, ref currentCharacterMove);
+					character.GetComponent<PEElementInfo> ().SetCurrentMove (characterMoveDirection * (stepsThroughIceGround + 1));
+					character.GetComponent<PEElementInfo> ().SetSimulatedLoaction (NormalizeCoordinate (character.GetComponent<PEElementInfo> (), false) + (characterMoveDirection * (stepsThroughIceGround + 1)));
+					CascadeObstacleMove (character.GetComponent<PEElementInfo> (), characterMoveDirection, stepsThroughIceGround + 1, 0.02f);
+					continueMove = CheckAndApplyCharacterArrivalGround (character, characterMoveDirection * (stepsThroughIceGround + 1), false, ref currentCharacterMove);
 				} else {
 					Vector3 divMove = characterMoveDirection / 10f;
 					int shiftFactor = 6;
 					if (makeMove) {
 						peCharacter.AddRenderAction (PEMainCharacter.GetAnimationSlide (characterMoveOrder));
-						currentCharacterMove = PEGameElement.GetStandardMoveAction (characterMoveDirection * nFour + divMove * shiftFactor, gameController.GetUnifiedSpeed (), characterMoveOrder + 1);
+						currentCharacterMove = PEGameElement.GetStandardMoveAction (characterMoveDirection * stepsThroughIceGround + divMove * shiftFactor, gameController.GetUnifiedSpeed (), characterMoveOrder + 1);
 						peCharacter.AddRenderAction (currentCharacterMove);
 					}
 					peCharacter.AddRenderAction (PEMainCharacter.GetAnimationActionKillFall (characterMoveOrder + 2));
@@ -505,7 +504,7 @@ public partial class PELevelController : MonoBehaviour {
 						if (belowBoulderElements.Count > 0) {
 							PEElementInfo belowBoulderElement = belowBoulderElements [0];
 							if (belowBoulderElement == belowElement) {
-								// Found the boulder belowElement us, so find the direction it can move (linear) and figure out if it's moving in the same direction as our character
+								// Found the boulder below us, so find the direction it can move (linear) and figure out if it's moving in the same direction as our character
 								Vector3 boulderMoveDirection = ((PEBoulderElement)boulder.GetElementActions ()).GetSimpleMoveDirection ();
 								if (PEDirections.AreDirectionsOpposed (boulderMoveDirection, characterMoveDirection)) {
 									// And the boulder moves against the movement of our poor character, so :

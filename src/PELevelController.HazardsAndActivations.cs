@@ -51,12 +51,12 @@ public partial class PELevelController : MonoBehaviour {
                 // The fire direction is added to the trap's normalized cell, so only the adjacent
                 // cell along that direction is read here. Further travel is handled by
                 // CascadeArrowLine.
-                Vector3 vector = ((PEArrowTrapTile)element.GetElementActions()).GetFireDirection();
+                Vector3 fireDirection = ((PEArrowTrapTile)element.GetElementActions()).GetFireDirection();
                 if (element != null)
                 {
                     // All elements in the cell in front of the trap. The door check below runs per
                     // element of that cell.
-                    List<PEElementInfo> infos = GetInfosForCoordinate(NormalizeCoordinate(element, false) + vector,false);
+                    List<PEElementInfo> infos = GetInfosForCoordinate(NormalizeCoordinate(element, false) + fireDirection,false);
                     foreach (PEElementInfo info in infos)
                     {
                         PEElementInfo check = GetInfoForCoordinate(NormalizeCoordinate(info, false), false, PEValuesMapping.TAG_DOOR_TILE, true);
@@ -74,7 +74,7 @@ public partial class PELevelController : MonoBehaviour {
                         {
                             ((PEArrowTrapTile)element.GetElementActions()).AddRenderAction(PEArrowTrapTile.GetAnimationActionFire(1));
                             // A cascade that changed something asks for another resolve pass.
-                            if (CascadeArrowLine(info, vector))
+                            if (CascadeArrowLine(info, fireDirection))
                             {
                                 needNewResolve = true;
                             }

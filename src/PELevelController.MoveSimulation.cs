@@ -15,13 +15,13 @@ public partial class PELevelController : MonoBehaviour
 			// Seeds every non-static element's simulated location and floor from its current
 			// transform, so elements that do not move this turn still report a valid position to
 			// later occupancy checks.
-			foreach (PEElementInfo currentStatic in this.GetElementInfoIsStatic(false))
+			foreach (PEElementInfo currentNonStatic in this.GetElementInfoIsStatic(false))
 			{
-				IsoTransform staticTransform = currentStatic.GetComponent<IsoTransform>();
-				if (staticTransform != null)
+				IsoTransform nonStaticTransform = currentNonStatic.GetComponent<IsoTransform>();
+				if (nonStaticTransform != null)
 				{
-					currentStatic.SetSimulatedLoaction(staticTransform.Position);
-					currentStatic.SetSimulatedFloor(currentStatic.Floor);		
+					currentNonStatic.SetSimulatedLoaction(nonStaticTransform.Position);
+					currentNonStatic.SetSimulatedFloor(currentNonStatic.Floor);		
 				}
 			}
 		}
@@ -35,11 +35,11 @@ public partial class PELevelController : MonoBehaviour
 					((PEBoxElement)yOccupant.GetComponent<PEElementInfo>().GetElementActions()).SetInRiver ();
 					Vector3 flowDirection = ((PERiverTile)currentRiverTile.GetElementActions ()).GetFlowDirection ();
 					List<PEElementInfo> occupationOfFlowDirection = this.GetInfosForCoordinate (NormalizeCoordinate(currentRiverTile, false) + flowDirection, false);
-					//check for any arrow up
-					PEElementInfo arrowAbove = this.GetAboveElement (yOccupant, true, false, PEValuesMapping.TAG_FX_ARROW, false);
-					if (arrowAbove != null) {
-						if (arrowAbove.gameObject.tag != PEValuesMapping.TAG_CHARACTER) {
-							(arrowAbove.GetElementActions () as PEGameElement).AddRenderAction (PEGameElement.GetStandardMoveAction(flowDirection, this.gameController.GetUnifiedSpeed(), 0));
+					//check for anything but an arrow up
+					PEElementInfo riderAbove = this.GetAboveElement (yOccupant, true, false, PEValuesMapping.TAG_FX_ARROW, false);
+					if (riderAbove != null) {
+						if (riderAbove.gameObject.tag != PEValuesMapping.TAG_CHARACTER) {
+							(riderAbove.GetElementActions () as PEGameElement).AddRenderAction (PEGameElement.GetStandardMoveAction(flowDirection, this.gameController.GetUnifiedSpeed(), 0));
 						}
 					}
 					if (occupationOfFlowDirection.Count > 0) {
@@ -211,7 +211,7 @@ public partial class PELevelController : MonoBehaviour
 					return true; 
 				}
 			} else if (yOccupant.tag == PEValuesMapping.TAG_GROUND_BREAKING && ((PEGroundBreakTile)yOccupant.GetElementActions ()).IsBreaked ()) {
-				// An arrow element above broken ground means the step is always allowed.
+				// Anything but an arrow above broken ground means the step is always allowed.
 				PEElementInfo theOneAlwaysAbove = this.GetAboveElement (yOccupant, false,  false, PEValuesMapping.TAG_FX_ARROW, false);
 				if(theOneAlwaysAbove != null){
 					return false;

@@ -833,11 +833,11 @@ public partial class PELevelController : MonoBehaviour
 								// A circuit block that falls into a spike hole is not destroyed.
 								// It fills the hole: walkable, not an obstacle, and the hole stops
 								// being deadly.
-								PEFireCircuitGroundTile ircuitGroundTile = (PEFireCircuitGroundTile) elementThatWillBumpIt.GetComponent<PEElementInfo>().GetElementActions();
-								ircuitGroundTile.AddRenderAction(PEFireCircuitGroundTile.GetAnimationActionFallHole(startObstacleMoveDelay+1));
+								PEFireCircuitGroundTile circuitGroundTile = (PEFireCircuitGroundTile) elementThatWillBumpIt.GetComponent<PEElementInfo>().GetElementActions();
+								circuitGroundTile.AddRenderAction(PEFireCircuitGroundTile.GetAnimationActionFallHole(startObstacleMoveDelay+1));
 
 								//on triche en mode rapide
-								ircuitGroundTile.AddRenderAction(PEGameElement.GetInstantMoveAction(
+								circuitGroundTile.AddRenderAction(PEGameElement.GetInstantMoveAction(
 									PEDirections.Down
 									+ unifyedMoveSpikeHole * (PEValuesMapping.MOVE_UNITY_DIVISION - moveMultiplicatorSpikeHole)
 									, startObstacleMoveDelay+1));

@@ -39,11 +39,11 @@ public class PESortingStrategyRiver : SortingStrategy
 				PEElementInfo elemInfo = isoTransform.gameObject.GetComponent<PEElementInfo> ();
 			
 				// Get the two cartesien position (can be different if rolling box)
-				Vector3 ii1 = Isometric.IsoToUnitySpace (isoTransform.Position);
-				Vector3 ii2 = Isometric.IsoToUnitySpace (elemInfo.GetSimulatedlocation ());
+				Vector3 shownPosition = Isometric.IsoToUnitySpace (isoTransform.Position);
+				Vector3 simulatedPosition = Isometric.IsoToUnitySpace (elemInfo.GetSimulatedlocation ());
 				// x and y follow the visible iso position, while z follows the simulated location,
 				// so draw depth matches where the box logically is.
-				Vector3 unityPosition = new Vector3 (ii1.x, ii1.y, ii2.z);
+				Vector3 unityPosition = new Vector3 (shownPosition.x, shownPosition.y, simulatedPosition.z);
 			
 				// Move the Object
 				isoTransform.transform.position = unityPosition;
